@@ -1,0 +1,8 @@
+using TrueSync;
+using UnityEngine;
+
+/// <summary>
+/// Declares no members.
+/// </summary>
+public class FrameDriver {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 渔网炮
+/// </summary>
+public class NetGun : Weapon
+{
+	
+}

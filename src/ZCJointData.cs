@@ -1,0 +1,7 @@
+using FarseerPhysics.Dynamics.Joints;
+using TrueSync;
+
+public class ZCJointData
+{
+    public FP bodyOffset;
+}
