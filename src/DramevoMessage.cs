@@ -3,6 +3,7 @@ using NetworkMessage;
 
 public class DramevoMessage
 {
+    public enum ENUM_CS_ : int { }
     public enum ENUM_SC_ : int
     {
         PROTOCOL_VERSION_NTF = 0xfffc,

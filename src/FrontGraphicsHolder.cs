@@ -167,7 +167,7 @@ public class FrontGraphicsHolder : MonoBehaviour
     }
 	//这个方法是子弹和每个Actor的碰撞产生效果的关键
 	
-	public  void bulletHit (int hitType, Bullet bullet, Vector2 position, float angle,Actor actor)
+	public  void bulletHit (int hitType, Bullet bullet, Vector2 position, float angle,Actor actor = null)
 	{
 		string soundFile = string.Empty;
 		// The angle is negated while being converted. For example, 90 degrees becomes -π/2 rad.

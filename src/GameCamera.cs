@@ -1,7 +1,5 @@
 using UnityEngine;
 using ProtoBuf;
-using ZCProtocol;
-using Cells;
 /// <summary>
 /// Follows targetPlayer with eased motion, clamps to leftBottom/rightTop and passes the position to
 /// the level layers.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using Systems.GameData;
 
 /// <summary>
 /// 游戏排行榜Item.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ProtoBuf;
 
 /// <summary>
 /// Keeps the input devices and polls each one once per Update.

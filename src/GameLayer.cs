@@ -4,6 +4,7 @@ using FarseerPhysics.Dynamics;
 using UnityEngine;
 using System.Collections.Generic;
 using TrueSync;
+using ProtoBuf;
 
 /// <summary>
 /// Builds one level's boxes, pickups and hazards, applies explosion damage, and draws queued

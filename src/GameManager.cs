@@ -10,7 +10,8 @@ public enum GameStartError
     httpAck,
     httpRequestTimeout,
     httpResponseTimeout,
-    httpRequestUnknown
+    httpRequestUnknown,
+    noError, success = noError, accessTokenLoginFail, sdkLoginServerError, serverMaintenance, platformForbidden, cilentVersionTooLow
 }
 
 public class GameManager

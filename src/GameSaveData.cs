@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using JsonFx.Json;
 
 public class GameSaveData
 {

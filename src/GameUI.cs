@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
+using Systems.GameData;
 
 /// <summary>
 /// In-match HUD. Listens to game start/end and player death only while enabled, so a disabled HUD

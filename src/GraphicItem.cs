@@ -294,7 +294,7 @@ public class GraphicItem : MonoBehaviour, IBodyUserData, ISelectorProtocol
     public bool initWithWorld(GameObject graphicSprite, Vector2 bodyScale,
         TSVector2 spawnPoint, FP angleInRads, TSVector2 velocityInMPS, FP angularVelocity,
         FP friction, int bodyType, bool bodyIsRound, bool isPickable,
-        bool levelHasWater, float levelWaterLevel)
+        bool levelHasWater, float levelWaterLevel = 0f)
     {
         sprite = graphicSprite;
 

@@ -1,18 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Anima2D;
 
 using System.Collections;
 using TrueSync;
 using FarseerPhysics;
-using FarseerPhysics.Controllers;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.Factories;
 using FarseerPhysics.Common;
-using FarseerPhysics.DebugView;
 using FarseerPhysics.Dynamics.Contacts;
-using FarseerPhysics.Common.Decomposition;
 
 public class GrenadeBullet : Bullet
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PelvoNia.UI;
 
 public class HallMainUI : MonoBehaviour
 {

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Text;
 using Weldarix.JSON;
 using com.BoomSDKPlatform;
-using com.BoomSDKPlatform.EventTracking;
 using PelvoNia.HTTPRequest;
 using UnityEngine;
 using Ionic.Zlib;
 using System.IO;
+using Systems.GameData;
 
 /// <summary>
 /// Kept across scene loads, so request coroutines started on it keep running through scene changes.

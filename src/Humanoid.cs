@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using JsonFx.Json;
 using FarseerPhysics.Dynamics;
 using TrueSync;
 using Ionic.Zlib;
@@ -1926,12 +1925,12 @@ public class Humanoid : Actor
 	[SerializeField]
 	protected Armor armor = null;
 
-	public virtual void ShowArmor(int ArrowType, int times, float duration)
+	public virtual void ShowArmor(int ArrowType, int times, float hideCDInSeconds)
 	{
         // Armor lasts for times hits or duration, whichever runs out first.
         armor.ShowArmor();
 		armor.protectedTimes = times;
-		armor.ActiveTime = (FP)duration;
+		armor.ActiveTime = (FP)hideCDInSeconds;
 		hasArmor = true;
 	}	
 	

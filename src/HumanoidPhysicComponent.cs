@@ -9,7 +9,6 @@ using FarseerPhysics.Common;
 using FarseerPhysics.Collision;
 using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.Dynamics.Contacts;
-using FarseerPhysics.Common.Decomposition;
 
 using TrueSync;
 

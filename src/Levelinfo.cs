@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 using Weldarix.JSON;
 using TrueSync;
 
@@ -85,7 +84,7 @@ public class Levelinfo
 
 
 	#region ELEMENT_INFO
-    public enum ElementType { Ground, Element ,Decoration , Haystack}
+    public enum ElementType { Ground, Element ,Decoration , Haystack, GroundBlock}
 
     [Serializable]
     public class ElementInfo

@@ -1,6 +1,5 @@
 using System;
 using FarseerPhysics.Factories;
-using FarseerPhysics.DebugView;
 using FarseerPhysics;
 using FarseerPhysics.Common;
 using UnityEngine;

@@ -43,7 +43,13 @@ public class NetworkModule : SceneSingletonRequireExisting<NetworkModule>
 
 		ConnectionEvents += OnConnectionEvent;
 
-		this.provider = new ManagedDramevoTcpNetworkProvider();
+		this.provider = System.Environment.GetEnvironmentVariable("GAME_NETWORK") switch
+		{
+			"mock" => new MockNetworkProvider(4),
+			"tcp" => new TcpNetworkProvider(),
+			"udp" => new UdpNetworkProvider(),
+			_ => (NetworkProvider)new ManagedDramevoTcpNetworkProvider(),
+		};
         EnumerateAndRegisterMessageHandlers();
     }
 	public void SendGameMsg(NetworkMessage.NetworkMsg msg)

@@ -1,7 +1,7 @@
 public static class NetworkProperty
 {
-    public const string HTTPServerPath = "http://203.0.113.10:8080/zcgo/";
+    public static readonly string HTTPServerPath = System.Environment.GetEnvironmentVariable("GAME_HTTP_SERVER") ?? "http://203.0.113.10:8080/zcgo/";
 
-    public static string GameServerIp = "203.0.113.10"; 
-    public static string GameServerPort = "9999"; 
+    public static string GameServerIp = System.Environment.GetEnvironmentVariable("GAME_SERVER_IP") ?? "203.0.113.10"; 
+    public static string GameServerPort = System.Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "9999"; 
 }

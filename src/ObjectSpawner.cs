@@ -140,7 +140,7 @@ public class ObjectSpawner : MonoBehaviour
         {
             SpawnebleObject s_Object = item.Value;
             Component prefab = Resources.Load<Component>(s_Object.path);
-            ObjectPool.Pregenerate(prefab, 5, transform);
+            ObjectPool.Pregenerate<Component>(prefab, 5, transform);
         }
     }
 

@@ -2484,7 +2484,7 @@ public class Player : HumanoidWithGun
                     IEnumerator transitionAction = ZCUtility.CreateSequenceAction(this, true, new List<IEnumerator>{
 				ZCUtility.CreateTweenFloat(this, true, "upperBodyRotationFromHit", upperBodyRotationFromHit, 50f, 0.2f, SetValueByKey, EaseType.normal),
 				ZCUtility.CreateTweenFloat(this, true, "upperBodyRotationFromHit", upperBodyRotationFromHit, 0, 0.4f, SetValueByKey, EaseType.normal)}, AnimationTags.ACTION_TAG_TORSO_HIT);
-                    StartAction(true, AnimationTags.ACTION_TAG_TORSO_HIT, transitionAction);
+                    this.StartAction(true, AnimationTags.ACTION_TAG_TORSO_HIT, transitionAction);
                     // A dart hit knocks the player away from the hit side. FP.EN1 is 0.1, so after
                     // the ×10 scale the push is 10 across and 1 up. The torso tilts 50 degrees
                     // over 0.2 s and back over 0.4 s.

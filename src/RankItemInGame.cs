@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Systems.GameData;
 
 /// <summary>
 /// Row of the in-match ranking list that marks the local player's own entry.

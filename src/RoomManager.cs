@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MessageDefinition;
+using static MessageDefinition;
 using NetworkMessage;
 
 public class RoomManager : Singleton<RoomManager>

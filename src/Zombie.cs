@@ -9,10 +9,8 @@ using FarseerPhysics.Common;
 using TrueSync;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using JsonFx.Json;
-using GartaZa;
+using SelvaTia = PelvoNia.VKRandom;
 using System;
-using GartaZa.Client.GamePlay;
 using PelvoNia;
 
 /// <summary>

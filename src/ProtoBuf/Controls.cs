@@ -2,12 +2,8 @@ namespace ProtoBuf
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using Cells;
-    using ZCProtocol;
     using Systems;
-    using Systems.Event;
     using Systems.GameData;
-    using Assets.LuaFramework.Lua;
 
     /// <summary>
     /// Touch buttons for moving, jumping and firing, plus the weapon and item panels of the local

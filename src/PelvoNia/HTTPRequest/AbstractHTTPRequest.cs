@@ -1,5 +1,5 @@
 using System.Text;
-using Monsu.JSON;
+using Weldarix.JSON;
 using UnityEngine;
 
 namespace PelvoNia.HTTPRequest

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Monsu.JSON;
+using Weldarix.JSON;
 
 namespace PelvoNia.HTTPRequest
 {
@@ -33,6 +33,16 @@ namespace PelvoNia.HTTPRequest
             }
 
             SetPostDataFromJson(json);
+        }
+
+        /// <summary>
+        /// 只发送请求基础数据的请求
+        /// </summary>
+        public GenericHTTPRequest(string service)
+        {
+            serviceName = service;
+
+            SetPostDataFromJson(CreateRequestBase());
         }
 
         public GenericHTTPRequest(string service, string key, JSONValue jsonValue)

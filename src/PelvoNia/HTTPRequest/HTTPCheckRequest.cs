@@ -1,4 +1,4 @@
-using Monsu.JSON;
+using Weldarix.JSON;
 
 namespace PelvoNia.HTTPRequest
 {
@@ -24,7 +24,7 @@ namespace PelvoNia.HTTPRequest
         {
             get
             {
-                return "http://203.0.113.10:8080/zcgo/up";
+                return NetworkProperty.HTTPServerPath + "up";
             }
         }
 

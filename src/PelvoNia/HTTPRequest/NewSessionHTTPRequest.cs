@@ -1,4 +1,4 @@
-using Monsu.JSON;
+using Weldarix.JSON;
 using UnityEngine;
 
 namespace PelvoNia.HTTPRequest
@@ -62,7 +62,7 @@ namespace PelvoNia.HTTPRequest
         {
             get
             {
-                return "http://203.0.113.10:8080/zcgo/session/withAT";
+                return NetworkProperty.HTTPServerPath + "session/withAT";
             }
         }
     }

@@ -1,4 +1,4 @@
-using Monsu.JSON;
+using Weldarix.JSON;
 using UnityEngine;
 
 namespace PelvoNia.HTTPRequest
@@ -82,7 +82,7 @@ namespace PelvoNia.HTTPRequest
         {
             get
             {
-                return "http://203.0.113.10:8080/zcgo/session/withSDK";
+                return NetworkProperty.HTTPServerPath + "session/withSDK";
             }
         }
     }

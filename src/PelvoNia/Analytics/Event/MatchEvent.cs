@@ -1,4 +1,4 @@
-using MessageDefinition;
+using static MessageDefinition;
 using PelvoNia.Analytics.Interface;
 namespace PelvoNia.Analytics.Event
 {

@@ -1,0 +1,8 @@
+/// <summary>
+/// Background music slots.
+/// </summary>
+public enum BGMType
+{
+    Mainmenu,
+    IngamePlay,
+}

@@ -1,0 +1,8 @@
+namespace PelvoNia.Analytics.Interface
+{
+    public interface IGameBalanceEvent : IBasicEvent
+    {
+        string gameId { get; }
+        int myIndex { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace PelvoNia.Analytics.Interface
+{
+    public interface IGameStartEvent : IBasicEvent
+    {
+        string gameId { get; }
+    }
+}

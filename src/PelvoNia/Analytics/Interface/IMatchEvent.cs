@@ -1,0 +1,8 @@
+namespace PelvoNia.Analytics.Interface
+{
+    public interface IMatchEvent : IBasicEvent
+    {
+        string gameId { get; }
+        string[] opponentsRankInfo { get; }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Why an actor is stunned.
+/// </summary>
+public enum StunReasons
+{
+    kStunReasonHazard,
+}

@@ -1,0 +1,80 @@
+// Stand-in for the physics engine (FarseerPhysics.Dynamics.Fixture, Category): a shape attached to a body,
+// with its material values and collision filter.
+using System;
+using FarseerPhysics.Collision;
+using FarseerPhysics.Collision.Shapes;
+using TrueSync;
+
+namespace FarseerPhysics.Dynamics
+{
+    [Flags]
+    public enum Category
+    {
+        None = 0,
+        All = int.MaxValue,
+        Cat1 = 1,
+        Cat2 = 1 << 1,
+        Cat3 = 1 << 2,
+        Cat4 = 1 << 3,
+        Cat5 = 1 << 4,
+        Cat6 = 1 << 5,
+        Cat7 = 1 << 6,
+        Cat8 = 1 << 7,
+        Cat9 = 1 << 8,
+        Cat10 = 1 << 9,
+        Cat11 = 1 << 10,
+        Cat12 = 1 << 11,
+        Cat13 = 1 << 12,
+        Cat14 = 1 << 13,
+        Cat15 = 1 << 14,
+        Cat16 = 1 << 15,
+        Cat17 = 1 << 16,
+        Cat18 = 1 << 17,
+        Cat19 = 1 << 18,
+        Cat20 = 1 << 19,
+        Cat21 = 1 << 20,
+        Cat22 = 1 << 21,
+        Cat23 = 1 << 22,
+        Cat24 = 1 << 23,
+        Cat25 = 1 << 24,
+        Cat26 = 1 << 25,
+        Cat27 = 1 << 26,
+        Cat28 = 1 << 27,
+        Cat29 = 1 << 28,
+        Cat30 = 1 << 29,
+        Cat31 = 1 << 30
+    }
+
+    public class Fixture
+    {
+        /// <summary>Attaches a copy of the shape to the body and recomputes the body's mass.</summary>
+        public Fixture(Body body, Shape shape)
+        {
+            Body = body;
+            Shape = shape.Clone();
+            body.FixtureList.Add(this);
+            body.ResetMassData();
+        }
+
+        public Body Body { get; private set; }
+        public Shape Shape { get; set; }
+        public FP Friction { get; set; } = (FP)0.2f;
+        public FP Restitution { get; set; }
+        public bool IsSensor { get; set; }
+        public Category CollisionCategories { get; set; } = Category.Cat1;
+        public Category CollidesWith { get; set; } = Category.All;
+        public object UserData { get; set; }
+        public string UserTag { get; set; }
+
+        internal AABB ComputeAABB()
+        {
+            return Shape.ComputeAABB(Body);
+        }
+
+        /// <summary>Each fixture's categories must be in the other's CollidesWith.</summary>
+        internal bool CollidesWithFixture(Fixture other)
+        {
+            return (CollisionCategories & other.CollidesWith) != 0 && (other.CollisionCategories & CollidesWith) != 0;
+        }
+    }
+}
