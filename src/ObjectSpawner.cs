@@ -60,6 +60,7 @@ public class ObjectSpawner : MonoBehaviour
       dic.Add(ObjectType.ManeuverDart, new SpawnebleObject(ObjectType.ManeuverDart, typeof(ManeuverDart), "ManeuverDart", "Bullets/ManeuverDart"));
       dic.Add(ObjectType.LaserBullet, new SpawnebleObject(ObjectType.LaserBullet, typeof(LaserBullet), "LaserBullet", "Bullets/LaserBullet"));
       dic.Add(ObjectType.FlameBullet, new SpawnebleObject(ObjectType.FlameBullet, typeof(FlameBullet), "FlameBullet", "Bullets/FlameBullet"));
+      dic.Add(ObjectType.UltrasonicBullet, new SpawnebleObject(ObjectType.UltrasonicBullet, typeof(UltrasonicBullet), "UltrasonicBullet", "Bullets/UltrasonicBullet"));
       dic.Add(ObjectType.BombChicken, new SpawnebleObject(ObjectType.BombChicken, typeof(BombChicken), "BombChicken", "Bullets/BombChicken"));
       dic.Add(ObjectType.Zombie1, new SpawnebleObject(ObjectType.Zombie1, typeof(Zombie), "zombie1_yellow", "Zombies/zombie1_yellow"));
       dic.Add(ObjectType.Zombie5, new SpawnebleObject(ObjectType.Zombie5, typeof(Zombie), "zombie5_white", "Zombies/zombie5_white"));

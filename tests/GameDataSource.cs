@@ -200,15 +200,15 @@ namespace Game.Tests
         /// Resources/gameData.bytes must be exactly the serialized Build(). With GAME_WRITE_DATA=1
         /// the test writes the file instead.
         /// </summary>
+        private static string SourceDirectory([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            return Path.GetDirectoryName(file);
+        }
+
         [Fact]
         public static void Shipped_gameData_is_built_from_its_source()
         {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Game.csproj")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            string path = Path.Combine(dir, "Resources", "gameData.bytes");
+            string path = Path.Combine(SourceDirectory(), "..", "Resources", "gameData.bytes");
             byte[] bytes = Serialize(Build());
             if (Environment.GetEnvironmentVariable("GAME_WRITE_DATA") == "1")
             {

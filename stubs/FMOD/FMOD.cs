@@ -1,5 +1,5 @@
 // Stand-in for the FMOD Studio sound engine and its Unity integration (FMOD, FMOD.Studio, FMODUnity):
-// no sound is played; event instances and VCAs only keep their state.
+// no sound is played; event instances and VCAs only keep their state, and a one-shot is logged.
 using System;
 using UnityEngine;
 
@@ -112,6 +112,7 @@ namespace FMODUnity
 
         public static void PlayOneShot(string path, Vector3 position = default(Vector3))
         {
+            Debug.Log("FMOD one-shot " + path);
         }
 
         public static void PlayOneShotAttached(string path, GameObject gameObject)

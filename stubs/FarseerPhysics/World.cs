@@ -211,7 +211,11 @@ namespace FarseerPhysics.Dynamics
                 body.Position += new TSVector2(0, depth * side);
                 if (v.y * side < FP.Zero)
                 {
-                    body.LinearVelocity = new TSVector2(v.x, 0);
+                    // Friction (mixed as the square root of the product): the sideways speed drops by at most
+                    // friction times the speed the contact stopped.
+                    FP slow = TSMath.Sqrt(moving.Friction * fixedFixture.Friction) * TSMath.Abs(v.y);
+                    FP vx = TSMath.Abs(v.x) <= slow ? FP.Zero : v.x > FP.Zero ? v.x - slow : v.x + slow;
+                    body.LinearVelocity = new TSVector2(vx, 0);
                 }
             }
         }
@@ -448,7 +452,7 @@ namespace FarseerPhysics.Dynamics
                     exit = t2;
                 }
             }
-            return entered && fraction >= FP.Zero && fraction <= exit;
+            return entered && fraction >= FP.Zero && fraction < exit;
         }
 
         /// <summary>num / den, saturated instead of overflowing when den is tiny.</summary>

@@ -2,6 +2,10 @@
 // fills the room with robots, relays loading progress, then sends every player's buttons each
 // logic frame (30 a second) until the match time is over. Frames on the wire are
 // [u16 total length LE][u16 message id LE][body], the ids those of the game's MessageDefinition.
+// Bodies are in the game's dramevo format (ManagedDramevoMarshaler), or, for the game's `tcp` and
+// `udp` providers, in the MNF binary format; a TCP client's first message (CS_START_MATCH_REQ) tells
+// which. The `udp` provider's datagrams come to a UDP socket on the same port. The room logic reads and
+// writes dramevo bodies; the game's marshaler and the MNF stand-in's serializer translate the others.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +13,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using MNF;
+using NetworkMessage;
 using CS = MessageDefinition.ENUM_CS_;
 using SC = MessageDefinition.ENUM_SC_;
 
@@ -18,7 +24,9 @@ namespace GameServer
     {
         private class Client
         {
-            public TcpClient Tcp;
+            public Action<byte[]> Write;
+            public bool Binary;
+            public bool Left;
             public Room Room;
             public int PlayerId;
             public string Name;
@@ -42,6 +50,12 @@ namespace GameServer
 
         private const int FrameRate = 30;
         private readonly TcpListener listener;
+        private readonly UdpClient udp;
+        private readonly Dictionary<IPEndPoint, Client> udpClients = new Dictionary<IPEndPoint, Client>();
+        private readonly ManagedDramevoMarshaler marshaler = new ManagedDramevoMarshaler();
+        private readonly BinaryMessageSerializer binarySerializer = new BinaryMessageSerializer();
+        private readonly BinaryMessageDeserializer binaryDeserializer = new BinaryMessageDeserializer();
+        private readonly BinarySession binaryParser = new BinarySession { DispatchHelper = new CsClasses() };
         private readonly int roomSize;
         private readonly int matchWaitMillis;
         private readonly ushort matchSeconds;
@@ -53,6 +67,9 @@ namespace GameServer
         public LockstepServer(int port, int roomSize, int matchWaitMillis, ushort matchSeconds)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            new ManagedDramevoTcpNetworkProvider(); // registers the game's marshalers, once a process
+            binaryParser.DispatchHelper.onInit();
             this.roomSize = roomSize;
             this.matchWaitMillis = matchWaitMillis;
             this.matchSeconds = matchSeconds;
@@ -62,6 +79,7 @@ namespace GameServer
         {
             listener.Start();
             new Thread(AcceptLoop) { IsBackground = true }.Start();
+            new Thread(UdpLoop) { IsBackground = true }.Start();
             new Thread(TickLoop) { IsBackground = true }.Start();
         }
 
@@ -69,31 +87,41 @@ namespace GameServer
         {
             while (true)
             {
-                Client client = new Client { Tcp = listener.AcceptTcpClient() };
-                client.Tcp.NoDelay = true;
+                TcpClient tcp = listener.AcceptTcpClient();
+                tcp.NoDelay = true;
                 Console.WriteLine("[tcp] client connected");
-                new Thread(() => ReadLoop(client)) { IsBackground = true }.Start();
+                new Thread(() => ReadLoop(tcp)) { IsBackground = true }.Start();
             }
         }
 
-        private void ReadLoop(Client client)
+        private void ReadLoop(TcpClient tcp)
         {
+            Stream stream = tcp.GetStream();
+            Client client = new Client { Write = frame => stream.Write(frame, 0, frame.Length) };
+            bool first = true;
             try
             {
-                Stream stream = client.Tcp.GetStream();
                 byte[] header = new byte[4];
                 while (ReadFully(stream, header, 4))
                 {
                     int length = header[0] | header[1] << 8;
                     int id = header[2] | header[3] << 8;
-                    byte[] body = new byte[Math.Max(0, length - 4)];
-                    if (!ReadFully(stream, body, body.Length))
+                    byte[] frame = new byte[Math.Max(4, length)];
+                    header.CopyTo(frame, 0);
+                    if (!ReadFully(stream, frame, frame.Length - 4, 4))
                     {
                         break;
                     }
+                    if (first && id == (int)CS.CS_START_MATCH_REQ)
+                    {
+                        // the binary body is a presence byte, the 10 fixed bytes, the name's int32 length and bytes;
+                        // the dramevo body is the 10 fixed bytes, the name and a NUL
+                        client.Binary = length >= 19 && BitConverter.ToInt32(frame, 15) == length - 19;
+                    }
+                    first = false;
                     lock (sync)
                     {
-                        OnMessage(client, (CS)id, body);
+                        OnMessage(client, (CS)id, client.Binary ? ToDramevo(frame) : frame.AsSpan(4).ToArray());
                     }
                 }
             }
@@ -103,24 +131,109 @@ namespace GameServer
             lock (sync)
             {
                 Console.WriteLine("[tcp] client " + client.Name + " left");
-                waiting.Remove(client);
-                if (client.Room != null && !client.Room.Over)
-                {
-                    client.Room.AiStatus[client.PlayerId] = 1;
-                    client.Room.Buttons[client.PlayerId] = 0;
-                    client.Room.Percents[client.PlayerId] = 100;
-                    Broadcast(client.Room, SC.SC_FRAME_UPD_AICHG, w => { w.Write(client.Room.Frame); WriteBytes(w, client.Room.AiStatus); });
-                }
-                client.Tcp.Close();
+                Leave(client);
+                tcp.Close();
             }
         }
 
-        private static bool ReadFully(Stream stream, byte[] buffer, int count)
+        /// <summary>The `udp` provider's datagrams: one frame each, in the binary format.</summary>
+        private void UdpLoop()
+        {
+            while (true)
+            {
+                IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                byte[] frame;
+                try
+                {
+                    frame = udp.Receive(ref from);
+                }
+                catch (SocketException)
+                {
+                    continue; // an earlier datagram could not be delivered
+                }
+                if (frame.Length < 4)
+                {
+                    continue;
+                }
+                CS id = (CS)(frame[2] | frame[3] << 8);
+                lock (sync)
+                {
+                    Client client;
+                    if (id == CS.CS_UDP_CONNECT_REQ)
+                    {
+                        IPEndPoint to = from;
+                        udpClients[from] = client = new Client { Binary = true, Write = bytes => udp.Send(bytes, bytes.Length, to) };
+                        Console.WriteLine("[udp] client " + from + " connected");
+                        Send(client, SC.SC_UDP_CONNECT_RES, w => { });
+                    }
+                    else if (!udpClients.TryGetValue(from, out client))
+                    {
+                        continue;
+                    }
+                    else if (id == CS.CS_UDP_DISCONNECT_REQ)
+                    {
+                        Console.WriteLine("[udp] client " + client.Name + " left");
+                        Send(client, SC.SC_UDP_DISCONNECT_RES, w => { });
+                        udpClients.Remove(from);
+                        Leave(client);
+                    }
+                    else
+                    {
+                        OnMessage(client, id, ToDramevo(frame));
+                    }
+                }
+            }
+        }
+
+        private void Leave(Client client)
+        {
+            client.Left = true;
+            waiting.Remove(client);
+            if (client.Room != null && !client.Room.Over)
+            {
+                client.Room.AiStatus[client.PlayerId] = 1;
+                client.Room.Buttons[client.PlayerId] = 0;
+                client.Room.Percents[client.PlayerId] = 100;
+                Broadcast(client.Room, SC.SC_FRAME_UPD_AICHG, w => { w.Write(client.Room.Frame); WriteBytes(w, client.Room.AiStatus); });
+            }
+        }
+
+        /// <summary>A binary-format CS frame's body as the game's marshaler writes it in the dramevo format.</summary>
+        private byte[] ToDramevo(byte[] frame)
+        {
+            binaryParser.RecvCircularBuffer.write(frame, 0, frame.Length);
+            ParsingResult result = new ParsingResult();
+            binaryDeserializer.deserialize(binaryParser, ref result);
+            binaryParser.RecvCircularBuffer.pop(binaryParser.RecvCircularBuffer.ReadableSize);
+            NetworkMsg msg = (NetworkMsg)result.message;
+            byte[] body = new byte[Serializer.MaxFrameSize];
+            return body.AsSpan(0, msg == null ? 0 : marshaler.Serialize(msg.MsgId, msg, body, 0, marshaler.Converter)).ToArray();
+        }
+
+        /// <summary>A dramevo-format SC frame, read by the game's marshaler and written in the binary format.</summary>
+        private byte[] ToBinary(SC id, byte[] frame)
+        {
+            NetworkMsg msg = (NetworkMsg)Activator.CreateInstance(typeof(MessageDefinition).GetNestedType("PACK_" + id));
+            marshaler.Deserialize((int)id, msg, frame, 4, marshaler.Converter);
+            binarySerializer.serialize((int)id, ref msg);
+            return binarySerializer.getSerializedBuffer().AsSpan(0, binarySerializer.SerializedLength).ToArray();
+        }
+
+        /// <summary>Gives the binary format's parser the game's CS message classes.</summary>
+        private class CsClasses : DefaultDispatchHelper<BinarySession>
+        {
+            public override bool onInit()
+            {
+                return exportClassFromEnum<MessageDefinition, CS>();
+            }
+        }
+
+        private static bool ReadFully(Stream stream, byte[] buffer, int count, int offset = 0)
         {
             int read = 0;
             while (read < count)
             {
-                int n = stream.Read(buffer, read, count - read);
+                int n = stream.Read(buffer, offset + read, count - read);
                 if (n <= 0)
                 {
                     return false;
@@ -146,7 +259,7 @@ namespace GameServer
                     client.RankLevel = r.ReadByte();
                     client.RankScore = r.ReadUInt16();
                     client.RankLvup = r.ReadUInt16();
-                    client.Name = Encoding.UTF8.GetString(body, 11, Math.Max(0, Array.IndexOf(body, (byte)0, 11) - 11));
+                    client.Name = Encoding.UTF8.GetString(body, 10, Math.Max(0, Array.IndexOf(body, (byte)0, 10) - 10));
                     if (waiting.Count == 0)
                     {
                         firstWaiting = DateTime.UtcNow;
@@ -262,7 +375,7 @@ namespace GameServer
                     Broadcast(room, SC.SC_FRAME_UPD_LDPRG, w => WriteBytes(w, room.Percents));
                 }
             }
-            else if (room.Frame >= matchSeconds * FrameRate || room.Clients.TrueForAll(c => !c.Tcp.Connected))
+            else if (room.Frame >= matchSeconds * FrameRate || room.Clients.TrueForAll(c => c.Left))
             {
                 room.Over = true;
                 Broadcast(room, SC.SC_FRAME_UPD_GOVER, w => w.Write(room.Frame));
@@ -282,7 +395,7 @@ namespace GameServer
             }
         }
 
-        private static void Send(Client client, SC id, Action<BinaryWriter> body)
+        private void Send(Client client, SC id, Action<BinaryWriter> body)
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter w = new BinaryWriter(ms);
@@ -294,7 +407,7 @@ namespace GameServer
             frame[1] = (byte)(frame.Length >> 8);
             try
             {
-                client.Tcp.GetStream().Write(frame, 0, frame.Length);
+                client.Write(client.Binary ? ToBinary(id, frame) : frame);
             }
             catch (Exception)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: starts the HTTP account service and the TCP lockstep server
+// Stand-in for the game's servers: starts the HTTP account service and the TCP (and UDP) lockstep server
 // on 127.0.0.1, at the addresses the game reads from GAME_HTTP_SERVER and GAME_SERVER_PORT.
 // Options: --room-size N (players in a match, robots fill it; 4), --match-wait S (seconds to wait
 // for more players; 3), --match-seconds S (match length; 300).
@@ -19,7 +19,7 @@ namespace GameServer
 
             new HttpService(http).Start();
             new LockstepServer(port, roomSize, matchWait, matchSeconds).Start();
-            Console.WriteLine("game server stand-in: http " + http + ", tcp 127.0.0.1:" + port);
+            Console.WriteLine("game server stand-in: http " + http + ", tcp and udp 127.0.0.1:" + port);
             Thread.Sleep(Timeout.Infinite);
         }
 

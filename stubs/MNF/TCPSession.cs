@@ -9,7 +9,7 @@ namespace MNF
 {
     public abstract class SessionBase
     {
-        public DispatchHelper DispatchHelper { get; internal set; }
+        public DispatchHelper DispatchHelper { get; set; }
 
         public virtual int onConnectSuccess()
         {

@@ -69,8 +69,14 @@ namespace TrueSync
             return FromRaw((long)(((Int128)a.RawValue * b.RawValue) >> FractionBits));
         }
 
+        // Dividing by zero does not throw: it saturates to the largest value of the dividend's sign
+        // (the game divides by a kinematic body's zero mass in ZCPhysicHelper.changeBodyMass).
         public static FP operator /(FP a, FP b)
         {
+            if (b.RawValue == 0)
+            {
+                return a.RawValue < 0 ? FromRaw(long.MinValue) : MaxValue;
+            }
             return FromRaw((long)(((Int128)a.RawValue << FractionBits) / b.RawValue));
         }
 

@@ -2,7 +2,8 @@
 // of the engine that runs the scripts: the host program (and tests) call LoadFirstScene, then Step/Run.
 // One Step is one frame at the fixed step FrameTime:
 //   posted answers (phone SDK stand-in) -> Start of new behaviours -> Update -> Invoke timers
-//   -> coroutines (yield null / WWW / AsyncOperation / Coroutine) -> LateUpdate -> WaitForEndOfFrame coroutines
+//   -> coroutines (yield null / WWW / AsyncOperation / Coroutine) -> LateUpdate -> OnPostRender -> OnGUI
+//   -> WaitForEndOfFrame coroutines
 //   -> end of frame: pending Destroy (OnDisable, OnDestroy), then a requested scene load.
 // Awake/OnEnable run when an active object enters the scene (new GameObject, AddComponent, Instantiate,
 // scene load) or becomes active. Message methods are found by reflection, any visibility. A script's exception
@@ -64,6 +65,8 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             CallOnRunning("LateUpdate");
+            CallOnRunning("OnPostRender");
+            CallOnRunning("OnGUI");
             RunCoroutines(true);
             while (pendingDestroys.Count > 0)
             {

@@ -87,10 +87,13 @@ namespace UnityEngine
             return c;
         }
 
-        // Adds the component without running any message (for the loader and Instantiate).
+        // Adds the component without running any message (for the loader and Instantiate). A class with only
+        // constructors that take arguments is made without running one, as the engine does.
         internal Component AttachComponent(Type componentType)
         {
-            Component c = (Component)Activator.CreateInstance(componentType, true);
+            Component c = componentType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? (Component)Activator.CreateInstance(componentType, true)
+                : (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(componentType);
             c.gameObject = this;
             components.Add(c);
             return c;

@@ -30,6 +30,8 @@
 //   {"type": "ClassName", ...}         a new object of that class (ScriptableObject, [Serializable] class or
 //   { ...fields... }                   struct) with those fields; without "type" the field's own type
 //   null                               null / default
+// A class with a field named "type" gives its class name as "class" instead (a component: {"class": "X", "type": 1});
+// then "type" sets the field.
 // All objects and components of a file exist before any value is set, so references may point forward.
 // A prefab stays an inactive template (no Awake) until instantiated; a scene's objects enter the scene, and the
 // active ones get Awake/OnEnable.
@@ -113,7 +115,7 @@ namespace UnityEngine
             {
                 foreach (JsonElement entry in components.EnumerateArray())
                 {
-                    string typeName = entry.GetProperty("type").GetString();
+                    string typeName = (entry.TryGetProperty("class", out value) ? value : entry.GetProperty("type")).GetString();
                     Type type = FindType(typeName);
                     if (type == null || !typeof(Component).IsAssignableFrom(type))
                     {
@@ -189,7 +191,7 @@ namespace UnityEngine
         {
             foreach (JsonProperty p in obj.EnumerateObject())
             {
-                if (p.Name == "type" || (p.Name == "enabled" && target is Component))
+                if (p.Name == "class" || (p.Name == "type" && !obj.TryGetProperty("class", out _)) || (p.Name == "enabled" && target is Component))
                 {
                     continue;
                 }
@@ -317,7 +319,7 @@ namespace UnityEngine
                 return Resources.Load(value.GetString(), type);
             }
             Type actual = type;
-            if (e.TryGetProperty("type", out value))
+            if (e.TryGetProperty("class", out value) || e.TryGetProperty("type", out value))
             {
                 actual = FindType(value.GetString());
                 if (actual == null)

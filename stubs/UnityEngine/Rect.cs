@@ -3,37 +3,32 @@ namespace UnityEngine
 {
     public struct Rect
     {
-        private float _x;
-        private float _y;
-        private float _width;
-        private float _height;
+        public float x;
+        public float y;
+        public float width;
+        public float height;
 
         public Rect(float x, float y, float width, float height)
         {
-            _x = x;
-            _y = y;
-            _width = width;
-            _height = height;
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
         }
 
         public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
-        public float x { get { return _x; } set { _x = value; } }
-        public float y { get { return _y; } set { _y = value; } }
-        public float width { get { return _width; } set { _width = value; } }
-        public float height { get { return _height; } set { _height = value; } }
-
         /// <summary>The lower-left corner; setting it moves the rectangle and keeps its size.</summary>
         public Vector2 position
         {
-            get { return new Vector2(_x, _y); }
-            set { _x = value.x; _y = value.y; }
+            get { return new Vector2(x, y); }
+            set { x = value.x; y = value.y; }
         }
 
-        public float xMin { get { return _x; } }
-        public float yMin { get { return _y; } }
-        public float xMax { get { return _x + _width; } }
-        public float yMax { get { return _y + _height; } }
+        public float xMin { get { return x; } }
+        public float yMin { get { return y; } }
+        public float xMax { get { return x + width; } }
+        public float yMax { get { return y + height; } }
     }
 
     /// <summary>A box given by its centre and its full size.</summary>

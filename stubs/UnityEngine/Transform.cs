@@ -61,6 +61,15 @@ namespace UnityEngine
             {
                 return;
             }
+            // A transform can't become its own parent or its descendant's child: the hierarchy stays as it was
+            // (GraphicItem.initWithWorld passes an item's own object as its sprite).
+            for (Transform t = newParent; t != null; t = t.parentTransform)
+            {
+                if (ReferenceEquals(t, this))
+                {
+                    return;
+                }
+            }
             Vector3 worldPosition = position;
             float worldAngle = WorldAngle();
             Vector3 worldScale = WorldScale();
