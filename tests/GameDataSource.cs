@@ -20,19 +20,22 @@ namespace Game.Tests
             // Harpoon, shotgun, grenade and chicken get shooting back from the reload (Finished);
             // dart, laser and flame get it from their bullet. Laser, grenade and chicken charge
             // (CastTime). A harpoon hits only above 500 px/s, so its speed is 22 m/s.
+            // Attack and AttackAdd are health points (a player has initHp 4, like a time bomb's
+            // blast of 2): each pellet, laser frame and flame pass hits for its Attack.
             data.WeaponDataList = new List<WeaponData>
             {
-                Weapon(EquipmentIds.kEquipmentId_weaponHarpoonGunV1, 20, 0, 22, 0, 300, 0, 0, 30),
-                Weapon(EquipmentIds.kEquipmentId_weaponGrenadeGun, 30, 20, 10, 6, 180, 120, 60, 40),
-                Weapon(EquipmentIds.kEquipmentId_weaponShotgunsGun, 10, 0, 25, 0, 20, 0, 0, 40),
-                Weapon(EquipmentIds.kEquipmentId_ManeuverDart, 25, 0, 15, 0, 100, 0, 0, 0),
-                Weapon(EquipmentIds.kEquipmentId_BombChicken, 40, 20, 8, 5, 240, 150, 60, 40),
-                Weapon(EquipmentIds.kEquipmentId_LaserGun, 2, 0, 0, 0, 40, 0, 90, 0),
-                Weapon(EquipmentIds.kEquipmentId_ultrasonicGun, 15, 0, 12, 0, 60, 0, 0, 0),
-                Weapon(EquipmentIds.kEquipmentId_FlameGun, 5, 0, 0, 0, 120, 0, 0, 0),
-                Weapon(EquipmentIds.kEquipmentId_AirGun, 10, 0, 15, 0, 30, 100, 0, 0),
-                // Zombie form: melee damage, running speed and how long it lasts.
-                Weapon(EquipmentIds.kEquipmentId_ResidentEvil, 10, 0, 8, 0, 600, 0, 0, 0),
+                Weapon(EquipmentIds.kEquipmentId_weaponHarpoonGunV1, 1, 0, 22, 0, 300, 0, 0, 30),
+                Weapon(EquipmentIds.kEquipmentId_weaponGrenadeGun, 1, 1, 10, 6, 180, 120, 60, 40),
+                Weapon(EquipmentIds.kEquipmentId_weaponShotgunsGun, 1, 0, 25, 0, 20, 0, 0, 40),
+                Weapon(EquipmentIds.kEquipmentId_ManeuverDart, 1, 0, 15, 0, 100, 0, 0, 0),
+                Weapon(EquipmentIds.kEquipmentId_BombChicken, 2, 1, 8, 5, 240, 150, 60, 40),
+                Weapon(EquipmentIds.kEquipmentId_LaserGun, 1, 0, 0, 0, 40, 0, 90, 0),
+                Weapon(EquipmentIds.kEquipmentId_ultrasonicGun, 1, 0, 12, 0, 60, 0, 0, 0),
+                Weapon(EquipmentIds.kEquipmentId_FlameGun, 1, 0, 0, 0, 120, 0, 0, 0),
+                Weapon(EquipmentIds.kEquipmentId_AirGun, 1, 0, 15, 0, 30, 100, 0, 0),
+                // Zombie form: melee damage (an AI zombie bites for 1), running speed and how long
+                // it lasts; its own health is 10 (Zombie.InitPlayer).
+                Weapon(EquipmentIds.kEquipmentId_ResidentEvil, 2, 0, 8, 0, 600, 0, 0, 0),
             };
 
             // In ItemIds order, so each row's index is its id.
@@ -56,9 +59,10 @@ namespace Game.Tests
 
             // One row per ability slot of the default weapon save (GameSaveData): slots per
             // proficiency level 1, 1, 2, 1 for the water cannon and 1, 2, 2, 1 for the others.
+            // Damage additions are health points, reload cuts and lifetime additions ticks.
             data.WeaponAbilitySettingDataList = new List<WeaponAbilitySettingData>
             {
-                Ability(EquipmentIds.kEquipmentId_weaponWaterCannonV1, 1, WeaponAbilityType.AddBulletDamage, new List<float> { 2, 4, 6 }),
+                Ability(EquipmentIds.kEquipmentId_weaponWaterCannonV1, 1, WeaponAbilityType.AddBulletDamage, new List<float> { 1, 2, 3 }),
                 Ability(EquipmentIds.kEquipmentId_weaponWaterCannonV1, 2, WeaponAbilityType.SlowDownWhenBulletHit, new List<float> { 0.2f, 0.3f, 0.4f }, new List<float> { 1, 1.5f, 2 }, new List<float> { 0.8f, 0.7f, 0.6f }),
                 Ability(EquipmentIds.kEquipmentId_weaponWaterCannonV1, 3, WeaponAbilityType.AddBulletShapeSize, new List<float> { 0.1f, 0.2f, 0.3f }, new List<float> { 0.1f, 0.2f, 0.3f }),
                 Ability(EquipmentIds.kEquipmentId_weaponWaterCannonV1, 3, WeaponAbilityType.AddBulletVelocity, None(), new List<float> { 0.1f, 0.2f, 0.3f }),
@@ -72,7 +76,7 @@ namespace Game.Tests
             };
             foreach (EquipmentIds gun in guns)
             {
-                data.WeaponAbilitySettingDataList.Add(Ability(gun, 1, WeaponAbilityType.AddBulletDamage, new List<float> { 2, 4, 6 }));
+                data.WeaponAbilitySettingDataList.Add(Ability(gun, 1, WeaponAbilityType.AddBulletDamage, new List<float> { 1, 2, 3 }));
                 data.WeaponAbilitySettingDataList.Add(Ability(gun, 2, WeaponAbilityType.AddBulletVelocity, None(), new List<float> { 0.1f, 0.2f, 0.3f }));
                 data.WeaponAbilitySettingDataList.Add(Ability(gun, 2, WeaponAbilityType.ReduceWeaponReloadTime, new List<float> { 2, 4, 6 }));
                 data.WeaponAbilitySettingDataList.Add(Ability(gun, 3, WeaponAbilityType.AddBulletLifeTime, new List<float> { 10, 20, 30 }));
@@ -125,10 +129,11 @@ namespace Game.Tests
                 new MapData { Themes = WorldThemes.Swamp, levelNumber = "1" },
             };
 
-            // Jetpack: 60 ticks (1 s) of fuel, refuelling starts 30 ticks after landing.
+            // Health in points, one health-bar dot each (Humanoid.Init also gives 4; 2 or less is
+            // danger). Jetpack: 60 ticks (1 s) of fuel, refuelling starts 30 ticks after landing.
             data.PlayerDataInfo = new PlayerData
             {
-                initHp = 100,
+                initHp = 4,
                 Speed = 2f,
                 PackageSpeed = 0.5f,
                 PackMaxSpeed = 8f,

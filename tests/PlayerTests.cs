@@ -72,6 +72,9 @@ namespace Game.Tests
             }, self);
             TestHost.Run(0.5f);
             Assert.Equal(EquipmentIds.kEquipmentId_weaponGrenadeGun, self.weapon.currentWeaponId);
+            // The weapon indicator shows the pickup by its weapon id.
+            Assert.Equal(0, self._itemchangeIndicator.type);
+            Assert.Equal("Grenade", self._itemchangeIndicator.text.text);
             Assert.True(controls.grenadeButton.gameObject.activeSelf);
             Assert.False(controls.weaponButton.gameObject.activeSelf);
             Tap(controls, "weaponbtn");
@@ -117,9 +120,10 @@ namespace Game.Tests
             Player robot = ActorManager.Instance.GetPlayer(1);
             HealthBar bar = TestHost.Find<GameCamera>().targetPlayer._healthBar;
             Assert.Same(self, TestHost.Find<GameCamera>().targetPlayer);
-            self.DamageDone(robot, 40, true);
-            Assert.Equal(60, self.hitPoints);
-            self.DamageDone(robot, 60, true);
+            // A player has 4 health points (initHp), one dot each.
+            self.DamageDone(robot, 1, true);
+            Assert.Equal(3, self.hitPoints);
+            self.DamageDone(robot, self.hitPoints, true);
             TestHost.Run(0.5f);
             Assert.True(self.IsDead);
             Assert.True(GameController.Instance.gameState.DiedMyself);
@@ -145,7 +149,7 @@ namespace Game.Tests
         [InlineData(3, 3, -15, -10)]
         [InlineData(5, 5, -30, -10)]
         [InlineData(7, 7, -7.5f, -25)]
-        [InlineData(100, 12, 24, -22)]
+        [InlineData(10, 10, 24, -22)]
         public void Health_bar_shows_one_dot_per_point_in_rows(int health, int dots, float sixthOrLastX, float sixthOrLastY)
         {
             TestHost.Load("load");

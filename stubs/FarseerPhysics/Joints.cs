@@ -1,5 +1,6 @@
 // Stand-in for the physics engine (FarseerPhysics.Dynamics.Joints): joints hold their settings and link their
-// two bodies (bodies joined with CollideConnected false do not collide); there is no joint solver.
+// two bodies (bodies joined with CollideConnected false do not collide); World.Step holds a revolute joint to a
+// static body at its anchor and a weld's body A on body B, and solves nothing else.
 using TrueSync;
 
 namespace FarseerPhysics.Dynamics.Joints

@@ -1,7 +1,9 @@
 // Stand-in for the physics engine (FarseerPhysics.Dynamics.World, ContactManager): a plain fixed-point world.
 // Step moves bodies by velocity, gravity and damping, then finds fixtures whose world boxes touch, reports
 // them to the ContactManager delegates and pushes a dynamic body out of a static or kinematic one along the
-// shallow axis of the box overlap. No rotation dynamics, no joint solver, no friction or restitution.
+// shallow axis of the box overlap. No rotation dynamics, no friction or restitution; the only joints solved are a
+// revolute joint to a static body, which holds the other body at its anchor, and a weld, which carries its body A
+// with body B.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -296,6 +298,7 @@ namespace FarseerPhysics.Dynamics
                 }
                 ContactManager.Collide(BodyList);
                 ContactManager.Solve();
+                HoldJoints();
                 ClearForces();
             }
             finally
@@ -308,6 +311,27 @@ namespace FarseerPhysics.Dynamics
             }
             removeList.Clear();
             ContactManager.RebuildEdges(BodyList);
+        }
+
+        /// <summary>A revolute joint from a dynamic body to a static one keeps the dynamic body's anchor on the
+        /// static one's (its motor and limits are not solved). A weld carries its dynamic body A with body B:
+        /// the anchors stay together and A takes B's velocities.</summary>
+        private void HoldJoints()
+        {
+            foreach (FarseerJoint joint in JointList)
+            {
+                if (joint is RevoluteJoint && joint.BodyA.BodyType == BodyType.Dynamic && joint.BodyB.BodyType == BodyType.Static)
+                {
+                    joint.BodyA.Position += joint.BodyB.GetWorldPoint(joint.LocalAnchorB) - joint.BodyA.GetWorldPoint(joint.LocalAnchorA);
+                    joint.BodyA.LinearVelocity = TSVector2.Zero;
+                }
+                else if (joint is WeldJoint && joint.BodyA.BodyType == BodyType.Dynamic)
+                {
+                    joint.BodyA.Position += joint.BodyB.GetWorldPoint(joint.LocalAnchorB) - joint.BodyA.GetWorldPoint(joint.LocalAnchorA);
+                    joint.BodyA.LinearVelocity = joint.BodyB.LinearVelocity;
+                    joint.BodyA.AngularVelocity = joint.BodyB.AngularVelocity;
+                }
+            }
         }
 
         public void ClearForces()

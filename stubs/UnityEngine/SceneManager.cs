@@ -69,6 +69,7 @@ namespace UnityEngine.SceneManagement
             string file = Path.Combine(Resources.Root, "Scenes", sceneName + ".json");
             if (File.Exists(file))
             {
+                Debug.Log("Loading scene '" + sceneName + "'");
                 PrefabLoader.LoadScene(file);
             }
             else
