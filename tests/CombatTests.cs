@@ -14,24 +14,6 @@ namespace Game.Tests
     /// </summary>
     public class CombatTests
     {
-        /// <summary>The match start of MatchTests: the first scene's lasting objects, then the start request.</summary>
-        internal static Player StartMatch()
-        {
-            Environment.SetEnvironmentVariable("GAME_NETWORK", "mock");
-            TestHost.Load("load");
-            new GameObject("UIManager").AddComponent<UIManager>();
-            new GameObject("Loading").AddComponent<Loading>();
-            new GameObject("TipsManager").AddComponent<TipsManager>();
-            new GameObject("NetworkModule").AddComponent<NetworkModule>();
-            StaticData.Init();
-            NetworkModule.Instance.Connect();
-            NetworkModule.Instance.SendGameMsg(NetworkMessage.MsgAllocator.Allocator<MessageDefinition.PACK_CS_START_MATCH_REQ>.Alloc());
-            Environment.SetEnvironmentVariable("GAME_NETWORK", null);
-            Assert.True(TestHost.RunUntil(() => GameController.Instance != null && GameController.Instance.logicFrame.CurrentFrameCount > 0, 20), TestHost.Log);
-            TestHost.Run(1);
-            return ActorManager.Instance.SelfPlayer();
-        }
-
         /// <summary>The level's pickup handler, as when a player takes a rolled pickup.</summary>
         internal static void PickUp(Player player, EquipmentType type, int id, int number)
         {
@@ -101,7 +83,7 @@ namespace Game.Tests
         [InlineData(EquipmentIds.kEquipmentId_BombChicken, typeof(BombChicken))]
         public void Each_weapon_fires_its_own_bullet(EquipmentIds weapon, Type bullet)
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             PickUp(self, EquipmentType.Weapon, (int)weapon, 3);
             int fired = 0;
             self.weaponControl._weaponFire += id => fired++;
@@ -119,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void Shotgun_pellets_hurt_a_player_in_front()
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_weaponShotgunsGun, 3);
             TestHost.Run(0.5f);
             Player other = PlaceOtherAhead(self, 2.5f);
@@ -131,7 +113,7 @@ namespace Game.Tests
         [Fact]
         public void Firing_the_last_bullet_falls_back_to_the_harpoon_gun()
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_weaponGrenadeGun, 1);
             TestHost.Run(0.5f);
             Press("weaponbtn", 1.2f);
@@ -143,7 +125,7 @@ namespace Game.Tests
         [Fact]
         public void The_resident_evil_launcher_turns_the_player_into_a_zombie_and_back()
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_ResidentEvil, 1);
             TestHost.Run(0.5f);
             Press("weaponbtn", 0.3f);
@@ -159,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void A_level_hazard_walks_into_a_player_and_stuns_him()
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Hazard hazard = GameLayer.Instance.GetAllHazards()[0];
             Assert.True(hazard.Alive);
             hazard.body.Position = self.Body.Position + new TSVector2((FP)(-1.5f), (FP)0.6f);
@@ -171,7 +153,7 @@ namespace Game.Tests
         [Fact]
         public void A_shotgun_pellet_kills_a_hazard()
         {
-            Player self = StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_weaponShotgunsGun, 3);
             TestHost.Run(0.5f);
             Hazard hazard = GameLayer.Instance.GetAllHazards()[0];

@@ -14,7 +14,7 @@ namespace Game.Tests
         /// <summary>Gives the local player one item, puts another player next to him and presses the item button.</summary>
         private static Player UseItem(ItemIds id, out Player other)
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             other = CombatTests.PlaceOtherAhead(self, 1.5f);
             CombatTests.PickUp(self, EquipmentType.Item, (int)id, 1);
             Assert.True(self.equipControl.HasItem());
@@ -95,7 +95,7 @@ namespace Game.Tests
         [Fact]
         public void A_chassis_rolls_a_pickup_and_the_player_walking_over_it_takes_it()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Levelinfo.RandomEquipmentInfo props = GameLayer.Instance.getPickableList()[0];
             Assert.True(TestHost.RunUntil(() => props.hasrefersh, 30), TestHost.Log);
             PickableEquip pickup = TestHost.Find<PickableEquip>();

@@ -32,7 +32,7 @@ namespace Game.Tests
         {
             // The game keeps the local player's bush in a static: a match before this one may have left it set.
             Player.myselfHaystackGid = -1;
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Player other = ActorManager.Instance.GetAllPlayers().Find(p => p != self);
             LevelItemBush bush = GameLayer.Instance.Level.levelActionAreas[0].linkedBushList[0];
             Put(other, 130, 5);
@@ -78,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void A_player_jumps_up_through_a_platform_and_lands_on_it()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             ProtoBuf.Controls controls = TestHost.Find<ProtoBuf.Controls>();
             // The platform (swamp_groundplat_1 at 2120, 110) is a line 102.5 px up; the player is 45 px tall.
             Put(self, 2120, 5);
@@ -96,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void Standing_on_the_stump_gives_the_player_its_wood()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             ProtoBuf.Controls controls = TestHost.Find<ProtoBuf.Controls>();
             Put(self, 2330, 120);
             TestHost.Run(1);
@@ -109,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void A_swung_branch_is_driven_back_by_its_capped_motor_and_comes_to_rest_on_its_joint()
         {
-            CombatTests.StartMatch();
+            TestHost.StartOfflineMatch();
             SceneryItem branch = TestHost.Find<SceneryItem>();
             TSVector2 pivot = ZCPhysicHelper.toMeters(new Vector2(2280, 160));
             Assert.Equal(pivot, branch.body.Position);
@@ -126,7 +126,7 @@ namespace Game.Tests
         [Fact]
         public void A_ground_splash_throws_particles_that_land_on_the_ground_fade_and_go_back_to_the_pool()
         {
-            CombatTests.StartMatch();
+            TestHost.StartOfflineMatch();
             // Thrown down from 10 px up: each stops on the level's ground (no bounce ratio), then fades out.
             FrontGraphicsHolder.sharedHolder().AddGroundSplashAtPosition(new Vector2(1000, 10), -Mathf.PI / 2);
             Box2DParticle particle = TestHost.Find<ParticlekParticleTypeSwamp>();

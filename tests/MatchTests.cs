@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using static MessageDefinition;
 using NetworkMessage;
 using UnityEngine;
@@ -23,30 +22,10 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_NETWORK", null);
         }
 
-        /// <summary>
-        /// The first scene's lasting objects (as Splash.json has them), then the start request
-        /// LevelPrepareUI sends once connected; runs until the match has started.
-        /// </summary>
-        private static void StartMatch()
-        {
-            TestHost.Load("load");
-            new GameObject("UIManager").AddComponent<UIManager>();
-            new GameObject("Loading").AddComponent<Loading>();
-            new GameObject("TipsManager").AddComponent<TipsManager>();
-            new GameObject("NetworkModule").AddComponent<NetworkModule>();
-            StaticData.Init();
-            NetworkModule.Instance.Connect();
-            NetworkModule.Instance.SendGameMsg(NetworkMessage.MsgAllocator.Allocator<MessageDefinition.PACK_CS_START_MATCH_REQ>.Alloc());
-            Assert.True(TestHost.RunUntil(() => GameController.Instance != null && GameController.Instance.logicFrame.CurrentFrameCount > 0, 20), TestHost.Log);
-        }
-
         /// <summary>From the program's start through login to the hall, then the match screen's start button.</summary>
         private static void StartMatchFromHall()
         {
-            TestHost.Load("Splash");
-            typeof(GameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(HttpRequestHandler).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new HttpRequestHandler());
-            Assert.True(TestHost.RunUntil(() => TestHost.Find<MainUI>() != null, 20), TestHost.Log);
+            BootTests.BootToHall();
             TestHost.Run(0.5f);
             UIManager.Instance.ShowUIByName("LevelPrepareUI");
             TestHost.Find<LevelPrepareUI>().onStartButtonClick();
@@ -70,6 +49,11 @@ namespace Game.Tests
             Assert.Equal("me", panel.selfName.text);
             Assert.Equal("me", ActorManager.Instance.SelfPlayer().Name);
             Assert.False(controls.gameObject.activeSelf);
+            // Analytics: match found, game start and balance reach the SDK.
+            foreach (string id in new[] { "0202", "0302", "0401" })
+            {
+                Assert.True(TestHost.Logged("TalkingDataHandler.LogCommon(" + id + ")"), id);
+            }
             panel.onConfirmBtnCilck();
             Assert.True(TestHost.RunUntil(() => TestHost.Find<LevelPrepareUI>() != null, 10), TestHost.Log);
             Assert.False(TestHost.Logged("Exception"), TestHost.Log);
@@ -90,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void Start_request_loads_the_game_and_starts_the_run()
         {
-            StartMatch();
+            TestHost.StartOfflineMatch();
             Assert.Equal(4, ActorManager.Instance.GetAllPlayers().Count);
             Assert.True(ActorManager.Instance.SelfPlayer().IsMyself);
             Assert.Null(Loading.Instance.CurrentLoadingUI);
@@ -101,7 +85,7 @@ namespace Game.Tests
         [Fact]
         public void Pressing_right_moves_the_player_right()
         {
-            StartMatch();
+            TestHost.StartOfflineMatch();
             Player self = ActorManager.Instance.SelfPlayer();
             TestHost.Run(3);
             float x = self.transform.position.x;
@@ -115,10 +99,11 @@ namespace Game.Tests
         [Fact]
         public void Server_frames_advance_the_logic_frames_and_send_checksum_samples()
         {
-            StartMatch();
-            TestHost.Run(2);
+            TestHost.StartOfflineMatch();
             LogicFrame frames = GameController.Instance.logicFrame;
-            Assert.InRange(frames.CurrentFrameCount, 55u, 65u);
+            uint start = frames.CurrentFrameCount;
+            TestHost.Run(2);
+            Assert.InRange(frames.CurrentFrameCount - start, 55u, 65u);
             Assert.Equal(frames.ServerFrameCount + 1, frames.CurrentFrameCount);
             // The pool hands back the last sample sent, with its values.
             PACK_CS_CHECK_SAMPLE_NTF sample = MsgAllocator.Allocator<PACK_CS_CHECK_SAMPLE_NTF>.Alloc();
@@ -129,7 +114,7 @@ namespace Game.Tests
         [Fact]
         public void Ai_change_hands_players_to_the_robot_brain()
         {
-            StartMatch();
+            TestHost.StartOfflineMatch();
             Player robot = ActorManager.Instance.GetPlayer(1);
             float x = robot.transform.position.x;
             PACK_SC_FRAME_UPD_AICHG msg = new PACK_SC_FRAME_UPD_AICHG { frameNo = GameController.Instance.logicFrame.ServerFrameCount };

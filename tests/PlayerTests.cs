@@ -20,20 +20,11 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_NETWORK", null);
         }
 
-        /// <summary>As MatchTests: the first scene's lasting objects, then the start request.</summary>
         private static Player StartMatch()
         {
-            TestHost.Load("load");
-            new GameObject("UIManager").AddComponent<UIManager>();
-            new GameObject("Loading").AddComponent<Loading>();
-            new GameObject("TipsManager").AddComponent<TipsManager>();
-            new GameObject("NetworkModule").AddComponent<NetworkModule>();
-            StaticData.Init();
-            NetworkModule.Instance.Connect();
-            NetworkModule.Instance.SendGameMsg(NetworkMessage.MsgAllocator.Allocator<MessageDefinition.PACK_CS_START_MATCH_REQ>.Alloc());
-            Assert.True(TestHost.RunUntil(() => GameController.Instance != null && GameController.Instance.logicFrame.CurrentFrameCount > 0, 20), TestHost.Log);
-            TestHost.Run(3);
-            return ActorManager.Instance.SelfPlayer();
+            Player self = TestHost.StartOfflineMatch();
+            TestHost.Run(2);
+            return self;
         }
 
         private static void Tap(ProtoBuf.Controls controls, string button)

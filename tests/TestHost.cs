@@ -75,6 +75,27 @@ namespace Game.Tests
             EngineHost.LoadFirstScene(scene);
         }
 
+        /// <summary>
+        /// An offline match (GAME_NETWORK=mock): the first scene's lasting objects, then the start request
+        /// LevelPrepareUI sends once connected; runs until the match has started and one second more.
+        /// </summary>
+        public static Player StartOfflineMatch()
+        {
+            Environment.SetEnvironmentVariable("GAME_NETWORK", "mock");
+            TestHost.Load("load");
+            new GameObject("UIManager").AddComponent<UIManager>();
+            new GameObject("Loading").AddComponent<Loading>();
+            new GameObject("TipsManager").AddComponent<TipsManager>();
+            new GameObject("NetworkModule").AddComponent<NetworkModule>();
+            StaticData.Init();
+            NetworkModule.Instance.Connect();
+            NetworkModule.Instance.SendGameMsg(NetworkMessage.MsgAllocator.Allocator<MessageDefinition.PACK_CS_START_MATCH_REQ>.Alloc());
+            Environment.SetEnvironmentVariable("GAME_NETWORK", null);
+            Assert.True(TestHost.RunUntil(() => GameController.Instance != null && GameController.Instance.logicFrame.CurrentFrameCount > 0, 20), TestHost.Log);
+            TestHost.Run(1);
+            return ActorManager.Instance.SelfPlayer();
+        }
+
         /// <summary>Steps the player loop until the condition holds; false if game time ran out first.</summary>
         public static bool RunUntil(Func<bool> condition, float maxSeconds)
         {

@@ -44,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void A_player_turned_zombie_walks_bites_the_player_in_front_and_takes_a_harpoon()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Player other = CombatTests.PlaceOtherAhead(self, 30);
             MoveAwayAllBut(self, other);
             CombatTests.PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_ResidentEvil, 1);
@@ -84,7 +84,7 @@ namespace Game.Tests
         [Fact]
         public void A_zombie_that_sees_a_player_panics_runs_and_bites_him_in_reach()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Zombie zombie = ZombieAhead(self, 8);
             SpriteRenderer face = zombie.zombieHead.GetComponent<SpriteRenderer>();
             Assert.Equal(FaceTypes.kFaceType_happy, zombie.zombieHead.currentDefaultFaceType);
@@ -106,7 +106,7 @@ namespace Game.Tests
         [Fact]
         public void A_harpoon_sticks_in_a_zombie_and_kills_it_and_the_pool_takes_it_back()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             MoveAwayAllBut(self);
             // The shot goes off as the button is let go, before the new zombie takes fright.
             ProtoBuf.Controls controls = TestHost.Find<ProtoBuf.Controls>();
@@ -124,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void A_harpoon_hitting_the_ground_throws_up_swamp_particles()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             MoveAwayAllBut(self);
             CombatTests.Press("weaponbtn", 0.2f);
             Assert.True(TestHost.RunUntil(() => Harpoon() != null && Harpoon().hasHit, 4), TestHost.Log);
@@ -139,7 +139,7 @@ namespace Game.Tests
         [Fact]
         public void The_zombie_vision_ray_passes_actors_and_areas_and_stops_at_level_bodies()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             Zombie zombie = ZombieAhead(self, 2);
             TestHost.Run(0.1f);
             // From above the zombie down through the player below the ground.
@@ -163,7 +163,7 @@ namespace Game.Tests
         [Fact]
         public void The_enemy_detector_points_at_every_other_player_until_its_time_ends()
         {
-            Player self = CombatTests.StartMatch();
+            Player self = TestHost.StartOfflineMatch();
             CombatTests.PickUp(self, EquipmentType.Item, (int)ItemIds.kItemId_EnemyDetector, 1);
             CombatTests.Press("baitbtn", 0.2f);
             GameUI ui = GameController.Instance.gameUI;
