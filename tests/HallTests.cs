@@ -129,32 +129,38 @@ namespace Game.Tests
             Assert.Single(avatar.transform.Find("upperBodyContainer/head").Cast<Transform>());
         }
 
-        [Fact]
-        public void Rankings_OpenTheRankScreenAndThePlayersDetails()
+        private static string TextAt(string path)
         {
-            MainUI main = BootTests.BootToHall();
+            return EngineHost.Find(path).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void Rankings_TheRankScreenListsThePlayersAndARowOpensTheirDetails()
+        {
+            BootTests.BootToHall();
             UserDataManager users = Singleton<UserDataManager>.Instance;
-            main.onRankButtonClick();
-            Assert.True(TestHost.RunUntil(() => TestHost.Find<BaseUI>().Name == "RankUI" && users._killRankDataList.Count > 0, 5), TestHost.Log);
+            TestHost.Command("click GameHall/MainUI/BottomList/Mask/Buttons/Rank");
+            // The screen opens with the level ranking; its kill rows come when that ranking does.
+            Assert.True(TestHost.RunUntil(() => EngineHost.Find("GameHall/RankUI/Kill/RankItem1") != null, 5), TestHost.Log);
+            RankItemData first = users._levelRankDataList[0];
+            Assert.Equal(first.name, TextAt("GameHall/RankUI/Level/RankItem1/name"));
+            Assert.Equal(first.score.ToString(), TextAt("GameHall/RankUI/Level/RankItem1/score"));
+            Assert.Equal(users._killRankDataList[0].name, TextAt("GameHall/RankUI/Kill/RankItem1/name"));
             RankItemData self = users._levelRankDataList.Find(r => r.userid == Self.UserId);
             Assert.Equal(users._levelRankDataList.IndexOf(self) + 1, self.rank);
-            Assert.Equal(self.rank, users.SelfLevelRankData.rank);
-            Assert.Equal(1, users.SelfKillRankData.rankType);
+            Assert.Equal(self.rank.ToString(), TextAt("GameHall/RankUI/SelfLevel/rank"));
+            Assert.Equal(Self.NickName, TextAt("GameHall/RankUI/SelfKill/name"));
 
-            UserData detail = null;
-            HttpRequestHandler.Instance.GetUserDetailData(Self.UserId, user =>
-            {
-                UIManager.Instance.ShowUIByName("PlayerInfoPanel");
-                TestHost.Find<PlayerInfoPanel>().setData(user);
-                detail = user;
-            });
-            Assert.True(TestHost.RunUntil(() => detail != null, 5), TestHost.Log);
-            PlayerInfoPanel panel = TestHost.Find<PlayerInfoPanel>();
-            Assert.Equal(Self.NickName, panel.Names.text);
-            Assert.Equal(detail.DetailData["match_count"].ToString(), panel.TotalGameTimes.text);
-            Assert.Equal(detail.DetailData["kill_count"].ToString(), panel.TotalKill.text);
-            panel.onCloseButtonClick();
-            Assert.False(panel.gameObject.activeSelf);
+            TestHost.Command("click GameHall/RankUI/Level/RankItem1");
+            Assert.True(TestHost.RunUntil(() => TestHost.Find<PlayerInfoPanel>() != null, 5), TestHost.Log);
+            UserData detail = users.getUserData(first.userid);
+            Assert.Equal(first.name, TextAt("GameHall/PlayerInfoPanel/Name"));
+            Assert.Equal(detail.DetailData["match_count"].ToString(), TextAt("GameHall/PlayerInfoPanel/Matches"));
+            Assert.Equal(detail.DetailData["kill_count"].ToString(), TextAt("GameHall/PlayerInfoPanel/Kills"));
+            TestHost.Command("click GameHall/PlayerInfoPanel/Close");
+            Assert.Null(TestHost.Find<PlayerInfoPanel>());
+            TestHost.Command("click GameHall/RankUI/Return");
+            Assert.True(TestHost.Find<MainUI>() != null && TestHost.Find<RankUI>() == null);
         }
 
         [Fact]

@@ -27,11 +27,12 @@ namespace Game.Tests
             return self;
         }
 
-        private static void Tap(ProtoBuf.Controls controls, string button)
+        // A press and release of an on-screen button, as the host delivers the player's.
+        private static void Tap(string button)
         {
-            controls.OnMouseDown(button);
+            Assert.Equal("", TestHost.Command("down Canvas/Controls/" + button));
             TestHost.Run(0.3f);
-            controls.OnMouseUp(button);
+            Assert.Equal("", TestHost.Command("up Canvas/Controls/" + button));
             TestHost.Run(0.7f);
         }
 
@@ -40,20 +41,20 @@ namespace Game.Tests
         {
             Player self = StartMatch();
             ProtoBuf.Controls controls = TestHost.Find<ProtoBuf.Controls>();
-            controls.OnMouseDown("rightbtn");
+            TestHost.Command("down Canvas/Controls/rightbtn");
             TestHost.Run(0.5f);
             // The walk cycle (LegWalk1/2 of the player prefab) runs while walking.
             Assert.True(self.legWalkTarget1.isPlaying && self.legWalkTarget2.isPlaying);
-            controls.OnMouseUp("rightbtn");
+            TestHost.Command("up Canvas/Controls/rightbtn");
             float y = self.transform.position.y;
-            controls.OnMouseDown("upbtn");
+            TestHost.Command("down Canvas/Controls/upbtn");
             TestHost.Run(0.1f);
             Assert.True(self.IsJumping && self.Body.LinearVelocity.Y > 0);
             // Holding jump in the air lights the jetpack: the fuel bar starts to empty.
             TestHost.Run(0.5f);
             Assert.InRange(self.jetpackBarController.sliceContainer.localScale.y, 0.01f, 0.9f);
             Assert.True(self.transform.position.y > y + 100, y + " -> " + self.transform.position.y);
-            controls.OnMouseUp("upbtn");
+            TestHost.Command("up Canvas/Controls/upbtn");
             Assert.True(TestHost.RunUntil(() => self.IsTouchingGround, 5));
 
             // A weapon pickup switches the gun and its button; a fire press and release shoots once.
@@ -68,7 +69,7 @@ namespace Game.Tests
             Assert.Equal("Grenade", self._itemchangeIndicator.text.text);
             Assert.True(controls.grenadeButton.gameObject.activeSelf);
             Assert.False(controls.weaponButton.gameObject.activeSelf);
-            Tap(controls, "weaponbtn");
+            Tap("grenadeButton");
             Assert.Equal(4, self.weaponControl.bulletNumber);
             Assert.Equal("4", controls.weaponNum.text);
 
@@ -81,7 +82,7 @@ namespace Game.Tests
             Assert.True(controls._itemButton.gameObject.activeSelf);
             Assert.Equal(1, self._itemchangeIndicator.type);
             Assert.Equal("Time bomb", self._itemchangeIndicator.text.text);
-            Tap(controls, "baitbtn");
+            Tap("itembtn");
             Assert.Equal(1, self.equipControl.ThrownNumber);
             Assert.Equal("1", controls._itemNum.text);
             Assert.False(TestHost.Logged("Exception"), TestHost.Log);
@@ -96,7 +97,7 @@ namespace Game.Tests
             // PackageTime 60 ticks of fuel, two ticks a logic frame: about a second of flight.
             Assert.True(TestHost.RunUntil(() => !self.RocketFillUp && self.jetpackBarController.sliceContainer.localScale.y == 0, 3), TestHost.Log);
             Assert.True(TestHost.RunUntil(() => self.Body.LinearVelocity.Y < 0, 2));
-            controls.OnMouseUp("upbtn");
+            TestHost.Command("up Canvas/Controls/upbtn");
             Assert.True(TestHost.RunUntil(() => self.IsTouchingGround, 5));
             Assert.False(self.RocketFillUp);
             // After the cooldown on the ground it refills completely.

@@ -96,6 +96,14 @@ namespace Game.Tests
             return ActorManager.Instance.SelfPlayer();
         }
 
+        /// <summary>A player's command, as the host reads it from standard input; what it printed.</summary>
+        public static string Command(string line)
+        {
+            StringWriter output = new StringWriter();
+            Commands.Run(line, output);
+            return output.ToString();
+        }
+
         /// <summary>Steps the player loop until the condition holds; false if game time ran out first.</summary>
         public static bool RunUntil(Func<bool> condition, float maxSeconds)
         {

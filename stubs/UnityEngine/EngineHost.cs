@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: EngineHost is NOT a Unity API. It is the stand-in's own driver, doing the part
-// of the engine that runs the scripts: the host program (and tests) call LoadFirstScene, then Step/Run.
+// of the engine that runs the scripts: the host program (and tests) call LoadFirstScene, then Step/Run, and deliver
+// the player's input (SetKey, SendPointerEvent on an object found with Find).
 // One Step is one frame at the fixed step FrameTime:
-//   posted answers (phone SDK stand-in) -> Start of new behaviours -> Update -> Invoke timers
+//   keys changed since the last frame -> posted answers (phone SDK stand-in) -> Start of new behaviours
+//   -> Update -> Invoke timers
 //   -> coroutines (yield null / WWW / AsyncOperation / Coroutine) -> LateUpdate -> OnPostRender -> OnGUI
 //   -> WaitForEndOfFrame coroutines
 //   -> end of frame: pending Destroy (OnDisable, OnDestroy), then a requested scene load.
@@ -12,6 +14,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -48,6 +51,7 @@ namespace UnityEngine
         {
             Application.isPlaying = true;
             Time.Advance(FrameTime);
+            Input.NextFrame();
             RunPosted();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -117,6 +121,7 @@ namespace UnityEngine
             SceneManager.Clear();
             Resources.ClearCache();
             Time.Reset();
+            Input.Reset();
             Application.isPlaying = false;
         }
 
@@ -170,6 +175,73 @@ namespace UnityEngine
                     CallMessage(mb, message);
                 }
             }
+        }
+
+        // ---- the player's input, as the host delivers it ----
+
+        // The key is held from the next frame on, or released.
+        public static void SetKey(KeyCode key, bool held)
+        {
+            Input.SetKey(key, held);
+        }
+
+        // The active scene objects, in scene order.
+        public static List<GameObject> ActiveObjects()
+        {
+            return sceneObjects.FindAll(go => !go.isDestroyed && go.activeInHierarchy);
+        }
+
+        // The active object at a path of names from a root object ("GameHall/MainUI/PlayerName"), or of that name
+        // anywhere when there is no '/', as GameObject.Find takes it; null when there is none.
+        public static GameObject Find(string path)
+        {
+            int slash = path.IndexOf('/');
+            if (slash < 0)
+            {
+                return FindActive(path);
+            }
+            foreach (GameObject root in sceneObjects.ToArray())
+            {
+                if (root.transform.parent == null && root.name == path.Substring(0, slash) && !root.isDestroyed)
+                {
+                    Transform found = root.transform.Find(path.Substring(slash + 1));
+                    if (found != null && found.gameObject.activeInHierarchy)
+                    {
+                        return found.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+
+        // A pointer event on go, as the event system sends it: the entries of that type of go's enabled
+        // EventTriggers and, for a click, an enabled Button's onClick. False when nothing on go takes it.
+        public static bool SendPointerEvent(GameObject go, EventTriggerType type)
+        {
+            bool taken = false;
+            foreach (Component c in go.components.ToArray())
+            {
+                Behaviour behaviour = c as Behaviour;
+                if (behaviour == null || !behaviour.enabled || c.isDestroyed || !go.activeInHierarchy)
+                {
+                    continue;
+                }
+                EventTrigger trigger = c as EventTrigger;
+                foreach (EventTrigger.Entry entry in trigger == null ? new EventTrigger.Entry[0] : trigger.triggers.ToArray())
+                {
+                    if (entry.eventID == type)
+                    {
+                        entry.callback.Invoke(new BaseEventData());
+                        taken = true;
+                    }
+                }
+                if (c is UI.Button && type == EventTriggerType.PointerClick)
+                {
+                    ((UI.Button)c).onClick.Invoke();
+                    taken = true;
+                }
+            }
+            return taken;
         }
 
         // ---- objects entering and leaving the scene ----

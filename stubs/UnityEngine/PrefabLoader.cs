@@ -30,6 +30,12 @@
 //   {"type": "ClassName", ...}         a new object of that class (ScriptableObject, [Serializable] class or
 //   { ...fields... }                   struct) with those fields; without "type" the field's own type
 //   null                               null / default
+//   [{"ref": "a/b", "method": "M"}, …]   into a UnityEvent (a Button's "onClick", an EventTrigger entry's
+//                                      "callback"): its persistent calls, each the method M of the component on
+//                                      that object that has it, with no argument, or with "arg": a string, number
+//                                      or bool (for example {"ref": "Canvas/Controls", "method": "OnMouseDown",
+//                                      "arg": "leftbtn"}). EventTrigger: "triggers": [{"eventID": "PointerDown",
+//                                      "callback": [ …calls… ]}, …]
 // A class with a field named "type" gives its class name as "class" instead (a component: {"class": "X", "type": 1});
 // then "type" sets the field.
 // All objects and components of a file exist before any value is set, so references may point forward.
@@ -42,6 +48,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -273,6 +280,10 @@ namespace UnityEngine
         private static object ConvertArray(JsonElement e, Type type, Context ctx)
         {
             int length = e.GetArrayLength();
+            if (typeof(UnityEventBase).IsAssignableFrom(type))
+            {
+                return ConvertEvent(e, type, ctx);
+            }
             if (type.IsArray)
             {
                 Array array = Array.CreateInstance(type.GetElementType(), length);
@@ -305,6 +316,35 @@ namespace UnityEngine
                 return boxed;
             }
             throw new InvalidDataException(ctx.file + ": an array can't be a " + type.Name);
+        }
+
+        private static object ConvertEvent(JsonElement e, Type type, Context ctx)
+        {
+            UnityEventBase unityEvent = (UnityEventBase)Activator.CreateInstance(type);
+            foreach (JsonElement call in e.EnumerateArray())
+            {
+                string path = call.GetProperty("ref").GetString();
+                string method = call.GetProperty("method").GetString();
+                JsonElement arg;
+                bool hasArg = call.TryGetProperty("arg", out arg);
+                GameObject go = (GameObject)ResolveRef(path, typeof(GameObject), ctx);
+                MethodInfo m = null;
+                foreach (Component c in go == null ? new List<Component>() : go.components)
+                {
+                    m = EngineHost.FindMethod(c.GetType(), method, hasArg ? 1 : 0);
+                    if (m != null)
+                    {
+                        object[] args = hasArg ? new[] { Convert(arg, m.GetParameters()[0].ParameterType, ctx) } : null;
+                        unityEvent.AddPersistentCall(c, m, args);
+                        break;
+                    }
+                }
+                if (m == null)
+                {
+                    Debug.LogWarning(ctx.file + ": no method " + method + " on " + path);
+                }
+            }
+            return unityEvent;
         }
 
         private static object ConvertObject(JsonElement e, Type type, Context ctx)

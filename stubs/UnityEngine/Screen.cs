@@ -39,12 +39,45 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No keyboard is read here: no key is ever held, pressed or released.</summary>
+    /// <summary>The keys the host says are held (EngineHost.SetKey); a change shows from the next frame on.</summary>
     public static class Input
     {
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        private static readonly HashSet<KeyCode> wanted = new HashSet<KeyCode>();
+        private static HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static HashSet<KeyCode> released = new HashSet<KeyCode>();
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
+
+        internal static void SetKey(KeyCode key, bool down)
+        {
+            if (down)
+            {
+                wanted.Add(key);
+            }
+            else
+            {
+                wanted.Remove(key);
+            }
+        }
+
+        // At the start of a frame: GetKeyDown/GetKeyUp answer true for the keys changed since the last one.
+        internal static void NextFrame()
+        {
+            pressed = new HashSet<KeyCode>(wanted);
+            pressed.ExceptWith(held);
+            released = new HashSet<KeyCode>(held);
+            released.ExceptWith(wanted);
+            held = new HashSet<KeyCode>(wanted);
+        }
+
+        internal static void Reset()
+        {
+            wanted.Clear();
+            NextFrame();
+        }
     }
 
     public enum KeyCode
