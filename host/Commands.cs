@@ -88,27 +88,15 @@ public static class Commands
             {
                 output.WriteLine("type  " + path + "  " + field.text);
             }
-            if (Takes(go, EventTriggerType.PointerClick))
+            if (EngineHost.TakesPointerEvent(go, EventTriggerType.PointerClick))
             {
                 output.WriteLine("click " + path);
             }
-            if (Takes(go, EventTriggerType.PointerDown) || Takes(go, EventTriggerType.PointerEnter))
+            if (EngineHost.TakesPointerEvent(go, EventTriggerType.PointerDown) || EngineHost.TakesPointerEvent(go, EventTriggerType.PointerEnter))
             {
                 output.WriteLine("down  " + path);
             }
         }
-    }
-
-    // Whether an enabled EventTrigger of go has an entry of that type, or for a click, an enabled Button is there.
-    private static bool Takes(GameObject go, EventTriggerType type)
-    {
-        Button button = go.GetComponent<Button>();
-        if (type == EventTriggerType.PointerClick && button != null && button.enabled)
-        {
-            return true;
-        }
-        EventTrigger trigger = go.GetComponent<EventTrigger>();
-        return trigger != null && trigger.enabled && trigger.triggers.Exists(entry => entry.eventID == type);
     }
 
     private static string PathOf(Transform t)

@@ -218,8 +218,24 @@ namespace UnityEngine
         // EventTriggers and, for a click, an enabled Button's onClick. False when nothing on go takes it.
         public static bool SendPointerEvent(GameObject go, EventTriggerType type)
         {
-            bool taken = false;
-            foreach (Component c in go.components.ToArray())
+            List<Action> calls = PointerCalls(go, type);
+            foreach (Action call in calls)
+            {
+                call();
+            }
+            return calls.Count > 0;
+        }
+
+        // Whether something on go takes that pointer event (see SendPointerEvent).
+        public static bool TakesPointerEvent(GameObject go, EventTriggerType type)
+        {
+            return PointerCalls(go, type).Count > 0;
+        }
+
+        private static List<Action> PointerCalls(GameObject go, EventTriggerType type)
+        {
+            List<Action> calls = new List<Action>();
+            foreach (Component c in go.components)
             {
                 Behaviour behaviour = c as Behaviour;
                 if (behaviour == null || !behaviour.enabled || c.isDestroyed || !go.activeInHierarchy)
@@ -227,21 +243,20 @@ namespace UnityEngine
                     continue;
                 }
                 EventTrigger trigger = c as EventTrigger;
-                foreach (EventTrigger.Entry entry in trigger == null ? new EventTrigger.Entry[0] : trigger.triggers.ToArray())
+                foreach (EventTrigger.Entry entry in trigger == null ? new List<EventTrigger.Entry>() : trigger.triggers)
                 {
                     if (entry.eventID == type)
                     {
-                        entry.callback.Invoke(new BaseEventData());
-                        taken = true;
+                        calls.Add(() => entry.callback.Invoke(new BaseEventData()));
                     }
                 }
-                if (c is UI.Button && type == EventTriggerType.PointerClick)
+                UI.Button button = c as UI.Button;
+                if (button != null && type == EventTriggerType.PointerClick)
                 {
-                    ((UI.Button)c).onClick.Invoke();
-                    taken = true;
+                    calls.Add(button.onClick.Invoke);
                 }
             }
-            return taken;
+            return calls;
         }
 
         // ---- objects entering and leaving the scene ----

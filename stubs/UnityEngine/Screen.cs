@@ -43,9 +43,9 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> wanted = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> held = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> released = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
@@ -66,11 +66,14 @@ namespace UnityEngine
         // At the start of a frame: GetKeyDown/GetKeyUp answer true for the keys changed since the last one.
         internal static void NextFrame()
         {
-            pressed = new HashSet<KeyCode>(wanted);
+            pressed.Clear();
+            pressed.UnionWith(wanted);
             pressed.ExceptWith(held);
-            released = new HashSet<KeyCode>(held);
+            released.Clear();
+            released.UnionWith(held);
             released.ExceptWith(wanted);
-            held = new HashSet<KeyCode>(wanted);
+            held.Clear();
+            held.UnionWith(wanted);
         }
 
         internal static void Reset()
