@@ -6,8 +6,9 @@
 //   key NAME down|up    that KeyCode held or released
 //   screen              each active object that shows a Text, with its path and text, and each active control,
 //                       as the command that it takes and its path
-// PATH is as GameObject.Find takes it (GameHall/MainUI/PlayerName). A path that finds nothing, or an unknown
-// command, prints one line and the game goes on.
+// PATH is as GameObject.Find takes it (GameHall/MainUI/PlayerName); where siblings share a name, the second and
+// later ones bear #2, #3 ... on that segment (GameHall/FashionUI/Content/FashionItem(Clone)#3), as screen prints
+// them. A path that finds nothing, or an unknown command, prints one line and the game goes on.
 using System;
 using System.IO;
 using UnityEngine;
@@ -35,7 +36,7 @@ public static class Commands
         }
         else if ((command == "click" || command == "down" || command == "up" || command == "type") && words.Length > 1)
         {
-            GameObject go = EngineHost.Find(words[1]);
+            GameObject go = words[1].Contains("#") ? EngineHost.ActiveObjects().Find(o => PathOf(o.transform) == words[1]) : EngineHost.Find(words[1]);
             InputField field = go == null ? null : go.GetComponent<InputField>();
             if (go == null)
             {
@@ -99,8 +100,22 @@ public static class Commands
         }
     }
 
+    // The path from the root; a sibling after the first of its name bears its number among them (#2, #3 ...).
     private static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int number = 0;
+        foreach (Transform sibling in t.parent)
+        {
+            number += sibling.name == t.name ? 1 : 0;
+            if (sibling == t)
+            {
+                break;
+            }
+        }
+        return PathOf(t.parent) + "/" + t.name + (number > 1 ? "#" + number : "");
     }
 }

@@ -19,9 +19,8 @@ public class MainUI : BaseUI
         UserData myData = Singleton<UserDataManager>.Instance.SelfData;
         if (myData != null)
         {
-            // Coin and diamond counts are set to a fixed 1000 here, not read from myData.
-            UIManager.Instance.indicator.setCoinNum(1000);
-            UIManager.Instance.indicator.setDiamondNum(1000);
+            UIManager.Instance.indicator.setCoinNum(myData.CoinNum);
+            UIManager.Instance.indicator.setDiamondNum(myData.GemNum);
             _PlayerName.text = myData.NickName;
         }
 

@@ -46,7 +46,7 @@ namespace Game.Tests
             // The SDK's nickname at the first login; the server keeps the player's name after that.
             Assert.NotEmpty(self.NickName);
             Assert.Equal(self.NickName, main._PlayerName.text);
-            Assert.Equal("1000", UIManager.Instance.indicator.CoinNum.text);
+            Assert.Equal(self.CoinNum.ToString(), UIManager.Instance.indicator.CoinNum.text);
             Assert.NotNull(HttpRequestHandler.Instance.SessionToken);
             // The splash is gone; the managers of the first scene came along.
             Assert.Null(TestHost.Find<Splash>());

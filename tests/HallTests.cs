@@ -26,7 +26,10 @@ namespace Game.Tests
         {
             MainUI main = BootTests.BootToHall();
             CurrencyIndicator indicator = UIManager.Instance.indicator;
-            Assert.Equal("1000", indicator.DiamondNum.text);
+            // The server's account: a new one holds 100 coins and 10 gems, and no request changes them.
+            GameServer.Player account = new GameServer.Player();
+            Assert.Equal(account.Coin.ToString(), indicator.CoinNum.text);
+            Assert.Equal(account.Gem.ToString(), indicator.DiamondNum.text);
 
             MainUIBottomList list = main.BottomList;
             main.onToggleButtonClick();
@@ -111,8 +114,9 @@ namespace Game.Tests
             // Row 16 has quality 2: the second frame.
             Assert.Same(CommonConfig.Instance.FashionQuailyImage[1], ui._fashionList[1].GetComponent<Image>().sprite);
 
+            // The third outfit, through the host's command: all bear one name, the third is #3.
             FashionItem item = ui._fashionList[2];
-            ui.OnFashionItemClick(item, null);
+            Assert.Equal("", TestHost.Command("click GameHall/FashionUI/Content/FashionItem(Clone)#3"));
             Assert.Equal("Fashion 17", avatar.CurFashion._Fashion.FashionName);
             Assert.Equal("Fashion 17", ui.FashionName.text);
             Assert.True(item.Select.gameObject.activeSelf);
@@ -120,7 +124,8 @@ namespace Game.Tests
             Assert.NotNull(avatar.transform.Find("upperBodyContainer/head/hat"));
             Assert.False(avatar.alienAntennaBallLeft.gameObject.activeSelf);
 
-            ui.onChangeFashionBtnClick();
+            // Equipped: avatar/equip with its index, 17, and the server's gamestate has it.
+            Assert.Equal("", TestHost.Command("click GameHall/FashionUI/Change"));
             Assert.True(TestHost.RunUntil(() => Self.AvatarID == 17, 5), TestHost.Log);
             ui.onReturnClick();
             TestHost.Run(0.1f);
