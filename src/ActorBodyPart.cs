@@ -21,8 +21,8 @@ public static class ActorBodyPartUtility
 	}
 	
 	/// <summary>
-	/// Only BODY_PART_ROTATION_CHILD_NODE_AFFECTS_BODY builds a part. For any other type,
-	/// actorBodyPart stays null and setting UserData throws.
+	/// BODY_PART_ROTATION_CHILD_NODE_AFFECTS_BODY builds a rotating child part. For any other type,
+	/// a plain ActorBodyPart is built.
 	/// </summary>
 	public static ActorBodyPart CreateActorBodyPartChildWithOwner(Actor actor, Body childBody, Body rootBody, Transform container, ActorBodyPartType type)
 	{
@@ -36,6 +36,7 @@ public static class ActorBodyPartUtility
 
 
 			default:
+				actorBodyPart = new ActorBodyPart(actor, childBody, container);
 				break;
 		}
 
