@@ -12,7 +12,7 @@ public class AddBulletCountInOneShotAbility : WeaponAbility
     {
         if (parameters1.Count > 1 || parameters1[0] != -1)
         {
-            for (int i = 1; i < maxLevel; i++)
+            for (int i = 0; i < maxLevel; i++)
             {
                 addBulletCounts.Add((int)parameters1[i]);
             }
