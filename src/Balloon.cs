@@ -108,7 +108,7 @@ public class Balloon : MonoBehaviour, ISelectorProtocol, IBodyUserData {
 	
 	protected virtual void OnDisable()
 	{
-		Singleton<Scheduler>.Instance.Schedule(this);
+		Singleton<Scheduler>.Instance.Unschedule(this);
 	}
 
 	
