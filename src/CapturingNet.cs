@@ -800,6 +800,7 @@ public class CapturingNet : MonoBehaviour, IBodyUserData, ISelectorProtocol
 	{
 		if (this.transformToPickableItem)
 		{
+			this.transformToPickableItem = false;
 			// Bodies go first so update stops drawing while the scale-down plays.
 			this.removeBodies();
 			// Shrinks to zero over 0.1, then deactivates and destroys the object.
@@ -852,6 +853,15 @@ public class CapturingNet : MonoBehaviour, IBodyUserData, ISelectorProtocol
     {
         // Nulling baseBody makes update return early.
         SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this.baseBody);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._frontBaseBody);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._backUpperBody1);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._backUpperBody2);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._backLowerBody1);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._backLowerBody2);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._frontUpperBody1);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._frontUpperBody2);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._frontLowerBody1);
+        SceneSingletonRequireExisting<PhysicWorld>.Instance.World.RemoveBody(this._frontLowerBody2);
         this.baseBody = null;
         this._ropeJoint1 = null;
         this._ropeJoint2 = null;
