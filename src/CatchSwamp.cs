@@ -685,7 +685,7 @@ public class CatchSwamp : CatchLevel
 				ZCPhysicHelper.toMeters(new Vector2(98, 157)),
 				ZCPhysicHelper.toMeters(new Vector2(131, 128)),
 			};
-			vertCount = 2;
+			vertCount = 4;
 			createGroundShapeWithVerts(vSrc3, vertCount, LevelCollisionTypes.Ground, LevelMaterialTypes.Wood, position, object_size, flipped);
 
 			TSVector2[] vSrc4 = new TSVector2[]
