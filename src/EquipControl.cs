@@ -56,7 +56,10 @@ public class EquipControl : MonoBehaviour {
             return;
         }
 
-		// The use is counted and onItemUse fired before the item's own checks run.
+		// A time bomb cannot be used while jumping or airborne; nothing is counted or sent then.
+		if (currentEquipCId == ItemIds.kItemId_TimeBomb && (OwnerPlayer.IsJumping || OwnerPlayer.IsOnAir)) return;
+
+		// The use is counted and onItemUse fired before the item's own effect runs.
 		ThrownEquip( OwnerPlayer.IsMyself );
 
         //播放音效
@@ -66,8 +69,8 @@ public class EquipControl : MonoBehaviour {
 		ItemData itemData = StaticData.Instance.ItemDataList[(int)currentEquipCId];
 		if (currentEquipCId == ItemIds.kItemId_TimeBomb)
         {
-            // When this returns, the use has already been counted and the sound sent, and
-            // CheckInvisible below is skipped.
+            // This case is already turned away above, before the use is counted; if it returns
+            // here, CheckInvisible below is skipped.
             if (OwnerPlayer.IsJumping || OwnerPlayer.IsOnAir) return;
             TimeBombItem item = new TimeBombItem();
             item.Owner = OwnerPlayer;
