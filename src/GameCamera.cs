@@ -210,6 +210,7 @@ public class GameCamera : SceneSingletonRequireExisting<GameCamera>
 
             Vector2 newDynamicCameraTargetPosition = new Vector2(targetPlayerPosition.x, targetPlayerPosition.y);
             Vector2 newDynamicPositionOffset = (lastDynamicCameraTargetPosition - newDynamicCameraTargetPosition) * 0.7f;
+            lastDynamicCameraTargetPosition = newDynamicCameraTargetPosition;
             newDynamicPositionOffset.y += addY;
 
             // Caps the horizontal lag at ±358.4.
