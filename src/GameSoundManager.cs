@@ -26,7 +26,7 @@ public class GameSoundManager : SoundManager<GameSoundManager>
 
     public override void SetMute(bool muteAll)
     {
-        if (!muteAll)
+        if (!muteAll && pauseCalled > 0)
         {
             pauseCalled--;
         }
