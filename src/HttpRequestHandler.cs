@@ -200,7 +200,7 @@ public class HttpRequestHandler
         HTTPCheckRequest request = new HTTPCheckRequest();
 
         DoRequest(request, delegate (JSONObject json) {
-            callback();
+            if (json != null) callback();
         });
     }
 
@@ -255,6 +255,9 @@ public class HttpRequestHandler
 	
 	private void LoadNewSessionData(JSONObject json)
 	{
+	    if (json == null) {
+	        return;
+	    }
 	    if (json.ContainsKey("sessionToken")) {
             SessionToken = json.GetString("sessionToken");
 	    }
@@ -334,6 +337,7 @@ public class HttpRequestHandler
                     rankdata.rank = i + 1;
                     if(users[i].Obj.ContainsKey("level"))
                     {
+                        rankdata.level = (int)users[i].Obj.GetNumber("level");
                         rankdata.score = (int)users[i].Obj.GetNumber("level");
                     }
                     if (users[i].Obj.ContainsKey("score"))
@@ -416,7 +420,7 @@ public class HttpRequestHandler
                     rankdata.rank = i + 1;
                     if (users[i].Obj.ContainsKey("level"))
                     {
-                        rankdata.score = (int)users[i].Obj.GetNumber("level");
+                        rankdata.level = (int)users[i].Obj.GetNumber("level");
                     }
                     if (users[i].Obj.ContainsKey("kill"))
                     {
@@ -618,6 +622,8 @@ public class HttpRequestHandler
 	void DefaultNetworkError(string error, AbstractHTTPRequest request, Action<JSONObject> callback)
 	{
 		DebugUtil.Error("sending request network error:"+error);
+		if (callback != null)
+			callback(null);
 	}
 	
 	void DefaultServerError()

@@ -63,7 +63,9 @@ namespace Game.Tests
             try
             {
                 StartGame();
-                TestHost.Run(12);
+                // The login is answered: its failure shows, as for a refused login.
+                Assert.True(TestHost.RunUntil(() => Toast() != null, 15), TestHost.Log);
+                Assert.Equal("登录失败", Toast());
                 Assert.True(TestHost.Logged("sending request network error"), TestHost.Log);
                 Assert.Null(TestHost.Find<CommonConfig>());
                 Assert.NotNull(TestHost.Find<Splash>());

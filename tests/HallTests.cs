@@ -188,6 +188,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 300, 3 }, users._levelRankDataList.ConvertAll(r => r.score));
             Assert.Equal(new[] { 1, 2 }, users._levelRankDataList.ConvertAll(r => r.rank));
             Assert.Equal("b", users.getUserData(8).NickName);
+            Assert.Equal(3, users.getUserData(8).RankLevel);
             Assert.Equal(40, users.SelfLevelRankData.rank);
             Assert.Equal(Self.NickName, users.SelfLevelRankData.name);
         }
