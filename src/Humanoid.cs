@@ -1876,6 +1876,7 @@ public class Humanoid : Actor
 	{
 		if (limbIKsRemoved == true)
 		{
+			limbIKsRemoved = false;
 			armIK1.startCalculation();
 			armIK2.startCalculation();
 			legIK1.startCalculation();
