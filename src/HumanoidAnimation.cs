@@ -791,7 +791,10 @@ public class HumanoidAnimation : MonoBehaviour
 			}
 			
 			// The point is registered so update() ticks it every frame.
-			_AnimationPoints.Add(ap);
+			if(ap != null && !_AnimationPoints.Contains(ap))
+			{
+				_AnimationPoints.Add(ap);
+			}
 			
 			return ZCUtility.CreateWayPoint(this, ap, it2);
 		case AnimationType.MoveTo:
