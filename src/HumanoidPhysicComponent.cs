@@ -212,8 +212,8 @@ public class HumanoidPhysicComponent : MonoBehaviour
 			extraHeadFixture = torsoBody.CreateFixture(cs1);
 			extraHeadFixture.Friction = 0;
 			extraHeadFixture.Restitution = restitution;
-			torsoFixture.CollisionCategories = feetCategory;
-			torsoFixture.CollidesWith = feetMask;
+			extraHeadFixture.CollisionCategories = feetCategory;
+			extraHeadFixture.CollidesWith = feetMask;
 		}
 
 		// 头
@@ -417,6 +417,9 @@ public class HumanoidPhysicComponent : MonoBehaviour
 
 
 		//额外的头
+		if (extraHeadFixture != null) {
+			torsoBody.DestroyFixture(extraHeadFixture);
+		}
 		extraHeadFixture = null;
 		if (hasExtraHead) {
 			CircleShape cs1 = new CircleShape(extraHeadRadius / ZCPhysicHelper.PTM_RATIO_FP, 0.1f);
@@ -425,8 +428,8 @@ public class HumanoidPhysicComponent : MonoBehaviour
 			extraHeadFixture = torsoBody.CreateFixture(cs1);
 			extraHeadFixture.Friction = 0;
 			extraHeadFixture.Restitution = restitution;
-			torsoFixture.CollisionCategories = feetCategory;
-			torsoFixture.CollidesWith = feetMask;
+			extraHeadFixture.CollisionCategories = feetCategory;
+			extraHeadFixture.CollidesWith = feetMask;
 		}
 
 		// 头
@@ -435,7 +438,7 @@ public class HumanoidPhysicComponent : MonoBehaviour
 			x = 0,
 			y = (waistPosition + torsoHeight) / ZCPhysicHelper.PTM_RATIO_FP,
 		};
-		headFixture.Shape = cs2;
+		torsoBody.DestroyFixture(headFixture);
 		headFixture = torsoBody.CreateFixture(cs2);
 		headFixture.Friction = 0;
 		headFixture.Restitution = restitution;

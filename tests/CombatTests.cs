@@ -126,6 +126,7 @@ namespace Game.Tests
         public void The_resident_evil_launcher_turns_the_player_into_a_zombie_and_back()
         {
             Player self = TestHost.StartOfflineMatch();
+            int torsoFixtures = self.physicComponent.TorsoBody.FixtureList.Count;
             PickUp(self, EquipmentType.Weapon, (int)EquipmentIds.kEquipmentId_ResidentEvil, 1);
             TestHost.Run(0.5f);
             Press("weaponbtn", 0.3f);
@@ -135,6 +136,8 @@ namespace Game.Tests
             Assert.False(self.gameObject.activeSelf);
             // The zombie form lasts the launcher's Life (600 frames), then the player comes back.
             Assert.True(TestHost.RunUntil(() => !self.ISResidentEvil && self.gameObject.activeSelf, 14), TestHost.Log);
+            // The body rebuilt on the way back replaces the torso's head, not adds to it.
+            Assert.Equal(torsoFixtures, self.physicComponent.TorsoBody.FixtureList.Count);
             NoExceptionIn("Zombie|ZombieHead");
         }
 

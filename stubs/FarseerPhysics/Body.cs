@@ -145,6 +145,13 @@ namespace FarseerPhysics.Dynamics
             return new Fixture(this, shape);
         }
 
+        /// <summary>Takes the fixture off this body and recomputes the body's mass.</summary>
+        public void DestroyFixture(Fixture fixture)
+        {
+            FixtureList.Remove(fixture);
+            ResetMassData();
+        }
+
         public void SetTransform(TSVector2 position, FP angle)
         {
             Position = position;
