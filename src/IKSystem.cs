@@ -177,7 +177,7 @@ public class IKSystem : MonoBehaviour, ISelectorProtocol
 		} else if( c < Mathf.Abs( l1 - l2 ) ) {
 			// only c changes here; the aim direction still comes from the unmoved target point.
 			if( l1 - l2 < 0.0f ) {
-				c = l1 - l2 - 1.0f;
+				c = l2 - l1 + 1.0f;
 			} else {
 				c = l1 - l2 + 1.0f;
 			}
