@@ -42,9 +42,12 @@ public class ItemChangeIndicator : UIAccessory
 			iEnumerator3,
 			iEnumerator4
 		}, AnimationTags.ACTION_TAG_ITEMCHANGE);
-		IEnumerator item4 = ZCUtility.CreateFadeToAction(this, false, this.icon.GetComponent<SpriteRenderer>(), 255, 0.1f, EaseType.normal);
+		IEnumerator item4 = ZCUtility.CreateTweenFloat(this, false, "text", 0f, 255f, 0.1f, delegate(string key, float value)
+		{
+			this.text.color = new Color(this.text.color.r, this.text.color.g, this.text.color.b, value);
+		}, EaseType.normal);
 		// These four run together: the icon and text each scale to 1.2 and back to 1 (0.2 s in
-		// total) while the icon fades in over 0.1 s.
+		// total) while the icon and text fade in over 0.1 s.
 		IEnumerator item5 = ZCUtility.CreateSpawnAction(this, false, new List<IEnumerator>
 		{
 			item,
