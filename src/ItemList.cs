@@ -70,7 +70,7 @@ internal class Portal : Item
             {
                 // randomPlayerList must hold at least one entry, because the returned index is
                 // used on it directly.
-                int randIndex = PelvoNia.VKRandom.Range(0, SceneSingletonRequireExisting<GameLayer>.Instance.LevelInfo.randomPlayerList.Count - 1);
+                int randIndex = PelvoNia.VKRandom.Range(0, SceneSingletonRequireExisting<GameLayer>.Instance.LevelInfo.randomPlayerList.Count);
                 Vector2 endPoint = SceneSingletonRequireExisting<GameLayer>.Instance.LevelInfo.randomPlayerList[randIndex].Position;
                 endPostion = ZCPhysicHelper.toMeters(endPoint);
                 // Start 150 px above the chosen spawn point so the exit tween below lowers the
