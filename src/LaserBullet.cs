@@ -43,9 +43,9 @@ public class LaserBullet : Bullet
 		
 		if (width > FP.Zero) {
 			position1 = point + new TSVector2 (FP.Zero, -halfHeightInPixel);
-			position2 = new TSVector2 (width, point.Y + halfHeightInPixel);
+			position2 = new TSVector2 (point.X + width, point.Y + halfHeightInPixel);
 		} else {
-			position1 = new TSVector2 (width, point.Y - halfHeightInPixel);
+			position1 = new TSVector2 (point.X + width, point.Y - halfHeightInPixel);
 			position2 = point + new TSVector2 (FP.Zero, halfHeightInPixel);
 		}
 
