@@ -87,7 +87,7 @@ public class LevelBodyData : IBodyUserData
 
 
             
-            if (fixtureData != null)
+            if (fixtureData != null && player != null)
             {
                 LevelCollisionTypes collisionType = fixtureData.fixtrueCollisionTypes;
                 switch (collisionType)
