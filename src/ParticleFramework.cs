@@ -165,6 +165,9 @@ public class Box2DParticle : MonoBehaviour, ISelectorProtocol {
 	public virtual bool InitWithWorld(Vector2 point1, Vector2 velocity, Vector2 gravitation, float fadeTime, float speedDecrease, float bounceRatio, bool isInitWithoutWorld = false){
 		isWithoutWorld = isInitWithoutWorld;
 		hasParticleStopped = false;
+		stopped = false;
+		this.fadeTime = 0;
+		lifeTime = 0;
 
 		float scale = Random.Range(0f, 1f);
 		bool bRandRotation = false;
