@@ -10,9 +10,9 @@ namespace PelvoNia.Analytics.Event
     public class BasicEvent : IBasicEvent
     {
 		/// <summary>
-		/// "hh" is the 12-hour hour with no AM/PM marker: 14:05:09 formats as 02:05:09.
+		/// "HH" is the 24-hour hour: 14:05:09 formats as 14:05:09.
 		/// </summary>
-		protected const string timeFormatter = "yyyy-MM-dd hh:mm:ss";
+		protected const string timeFormatter = "yyyy-MM-dd HH:mm:ss";
 
         private static BasicEventConsts _constData;
 
