@@ -1668,7 +1668,7 @@ public class Player : HumanoidWithGun
         if (currentBuff != null)
         {
             _currentBuff.onBuffEnd();
-            currentBuff = null;
+            _currentBuff = null;
         }
 
         if (armor != null && hasArmor && armor.ArmorActive)
@@ -1724,7 +1724,7 @@ public class Player : HumanoidWithGun
         JumpSpeed = (FP)defaultJumpSpeed;
         ISResidentEvil = false;
 
-        if (!IsDead)
+        if (!IsDead && hitPoints > 0)
         {
             UpdateHealthWithPoint(originPlayerHealthMax, originPlayerHealth);
             // Still in a haystack, so the health bar returns at half opacity.
@@ -1975,7 +1975,7 @@ public class Player : HumanoidWithGun
         if (currentBuff != null)
         {
             _currentBuff.onBuffEnd();
-            currentBuff = null;
+            _currentBuff = null;
         }
 
         if (armor != null && hasArmor && armor.ArmorActive)
