@@ -29,7 +29,7 @@ public static class PlayerUnitily{
                 player.Revice();
             })
         }, AnimationTags.ACTION_TAG_NO_ANIMATION);
-        ZCUtility.StartAction(player, true, deadAction);
+        ZCUtility.StartAction(SceneSingletonRequireExisting<GameController>.Instance, true, deadAction);
     }
 
     /// <summary>
