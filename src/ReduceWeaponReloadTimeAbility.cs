@@ -13,11 +13,11 @@ public class ReduceWeaponReloadTimeAbility : WeaponAbility {
     : base(maxLevel, parameters1, parameters2, parameters3) {
     // A lone -1 as the only entry leaves the matching list empty.
     if ((parameters1.Count > 1) || (parameters1[0] != -1)) {
-      for (int i = 1; i < maxLevel; i++)
+      for (int i = 0; i < maxLevel; i++)
         weaponReloadTimeReduces.Add((int)parameters1[i]);
     }
     if ((parameters2.Count > 1) || (parameters2[0] != -1))
-      for (int i = 1; i < maxLevel; i++)
+      for (int i = 0; i < maxLevel; i++)
         weaponReloadTimeReducePercents.Add((FP)(parameters2[i]*1.0f));
   }
 
