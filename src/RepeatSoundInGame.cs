@@ -38,11 +38,11 @@ public class RepeatSoundInGame : MonoBehaviour {
         if (timeDelta > currentOffset)
         {
             // advancing by the interval, not to now, keeps plays on a fixed grid; offset 5, step
-            // 2, min 2 gives gaps of 5, 3, 1.
+            // 2, min 2 gives gaps of 5, 3, 2.
             lastTime += currentOffset;
 
             if (currentOffset > offsetMin)
-                currentOffset -= offsetIncrement;
+                currentOffset = Mathf.Max(currentOffset - offsetIncrement, offsetMin);
             // nothing plays when is3D is false, but the timer still advances.
             if (is3D) SoundManager<GameSoundManager>.Instance.PlaySoundOnce3D(soundPath, this.transform.position);
         }
