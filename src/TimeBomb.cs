@@ -89,7 +89,7 @@ public class TimeBomb : GraphicItem
             _smokeDelay -= FPSManager.sharedManager.LFPSRatio;
             if (_smokeDelay <= 0)
             {
-                _dynamiteCord.SetActive(false);
+                _dynamiteCord.SetActive(true);
 
                 // Rounded to a whole number between 10 and 15.
                 _smokeDelay = (int)Mathf.Round(Random.Range(0, 1f) * 5 + 10);
