@@ -212,10 +212,6 @@ public class Weapon : MonoBehaviour
     {
         gunHolder = holder;
 
-        // Charge reductions are zeroed before weaponChargeTimeMax is computed, so it uses the
-        // table cast time only. Reload reductions are kept.
-        weaponChargeReduce = 0;
-        weaponChargeReducePercent = FP.Zero;
         ResetTransform();
 
         if (gunObject != null)
@@ -240,6 +236,10 @@ public class Weapon : MonoBehaviour
         // Scaled, then reduced, then truncated to int. Example: CastTime 100, percent 0.2 and
         // reduce 5 give 80 - 5 = 75.
         weaponChargeTimeMax = ((FP)wd.CastTime * (FP.One - weaponChargeReducePercent)).AsInt() - weaponChargeReduce;
+        // Charge reductions are zeroed after weaponChargeTimeMax is computed. Reload reductions
+        // are kept.
+        weaponChargeReduce = 0;
+        weaponChargeReducePercent = FP.Zero;
 
         // Same formula for reload. A result of zero or less disables the reload sequence in
         // GunShot.
