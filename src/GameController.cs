@@ -241,7 +241,7 @@ public class GameController : SceneSingletonRequireExisting<GameController>
     {
         pla.Invincible = true;
 
-        int index = VKRandom.Range(0, levelinfo.randomPlayerList.Count - 1);
+        int index = VKRandom.Range(0, levelinfo.randomPlayerList.Count);
 
         Vector2 pos = levelinfo.randomPlayerList[index].Position;
         pla.Body.Position = new TrueSync.TSVector2(
