@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 1, 2 and 24: the first scene's start, login and its error paths, the server check, analytics.</summary>
+    /// <summary>The first scene's start, login and its error paths, the server check, analytics.</summary>
     public class BootTests
     {
         /// <summary>

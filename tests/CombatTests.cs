@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 11, 12, 15, 16 and the pooling of job 14, inside an offline match (GAME_NETWORK=mock):
-    /// weapons and bullets, proficiency, the zombie form, hazards.
+    /// Inside an offline match (GAME_NETWORK=mock): weapons and bullets, proficiency, the zombie
+    /// form, hazards and the spawner's pooling.
     /// </summary>
     public class CombatTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 3-6, 25 and 26: the hall's screens, its sounds and its avatar's animations.</summary>
+    /// <summary>The hall's screens, its sounds and its avatar's animations.</summary>
     public class HallTests
     {
         private static UserData Self

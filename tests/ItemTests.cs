@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 13 and 14 inside an offline match: each item kind used through the item button, its buff
+    /// Inside an offline match: each item kind used through the item button, its buff
     /// or its object, buff lifetime, and the level's item chassis rolling a pickup that a player takes.
     /// </summary>
     public class ItemTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Job 16, the level's own parts, in an offline match on the Swamp level (levelres/swamp/1.json): its bush
+    /// The level's own parts, in an offline match on the Swamp level (levelres/swamp/1.json): its bush
     /// area, one-way platform, wooden stump, branch on a joint and ground-splash particles (hazards are in CombatTests).
     /// </summary>
     public class LevelTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 7-10 and 17-19, 22: a match from the start request through loading, lockstep frames,
+    /// A match from the start request through loading, lockstep frames,
     /// player control and robots to game over, offline (GAME_NETWORK=mock) and over TCP.
     /// </summary>
     public class MatchTests : IDisposable

@@ -11,7 +11,7 @@ using ConnectionEvent = NetworkModule.ConnectionEvent;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 23 and 20: the three transports to the servers' stand-in, the rules they rest on, lost connection.</summary>
+    /// <summary>The three transports to the servers' stand-in, the rules they rest on, lost connection.</summary>
     public class NetworkTests
     {
         private static NetworkModule.onConnectionEvent onEvent;

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Jobs 10 and 18: the local player's buttons (jump, jetpack, fire, weapon switch, item throw), and
+    /// The local player's buttons (jump, jetpack, fire, weapon switch, item throw), and
     /// death, revive and their feedback, in an offline match (GAME_NETWORK=mock).
     /// </summary>
     public class PlayerTests : IDisposable

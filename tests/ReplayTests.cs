@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 21 and 27: the match tape and its replay, the physics debug view.</summary>
+    /// <summary>The match tape and its replay, the physics debug view.</summary>
     public class ReplayTests
     {
         private static string[] Positions()

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Job 15 inside an offline match: the zombie form of the resident evil launcher (the only way the
+    /// Inside an offline match: the zombie form of the resident evil launcher (the only way the
     /// game brings a zombie into a match), the zombie's own AI as the spawner pool hands it out, the
     /// harpoon's hit and weld, and the enemy detector.
     /// </summary>
