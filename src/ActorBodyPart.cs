@@ -74,7 +74,7 @@ public class ActorBodyPart : IBodyUserData
 			PartBody.Position.Y.AsFloat() * ZCPhysicHelper.PTM_RATIO + Owner.SpriteOffsetY);
 
 		// Converts radians to degrees with the sign reversed: 0.5 rad gives about -28.6°.
-		ZCUtility.SetRotation(AffectingContainer, -57.29578f * PartBody.Rotation.AsFloat() + Owner.RotationOffset);
+		ZCUtility.SetRotation(AffectingContainer, -Constants.RADIANS_TO_DEGREES * PartBody.Rotation.AsFloat() + Owner.RotationOffset);
 
 		// Holds the vertical speed at no less than JumpSpeed - 2 (10 when JumpSpeed is 12) for the
 		// first three counts. Every part runs this and raises JumpTime, so several parts use up

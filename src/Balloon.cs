@@ -67,8 +67,8 @@ public class Balloon : MonoBehaviour, ISelectorProtocol, IBodyUserData {
 	{
 		// set rotation and position
 		ZCUtility.SetPosition(transform, ZCPhysicHelper.toPixels(Body.Position));
-		// 57.29578 is 180/π, turning radians into degrees. The sign is flipped for the transform.
-		ZCUtility.SetRotation(transform, -57.29578f * (float)Body.Rotation);
+		// The sign is flipped for the transform.
+		ZCUtility.SetRotation(transform, -Constants.RADIANS_TO_DEGREES * (float)Body.Rotation);
 		// Scale grows linearly from 0.3 to 1 over 20 lifetime units and then stays there. At 10 it
 		// is 0.3 + 0.5 × 0.7 = 0.65.
 		int fullSizeLifeTime = 20;

@@ -136,7 +136,7 @@ public class Bullet : MonoBehaviour, IBodyUserData, ISelectorProtocol
         // bulletBody, which is why the hasRemoved check above must come first.
         ZCUtility.SetPosition(gameObject.transform, ZCPhysicHelper.toPixels(bulletBody.Position));
         // Radians to degrees with the sign flipped, so pi/2 becomes -90.
-        ZCUtility.SetRotation(gameObject.transform, -57.29578f * bulletBody.Rotation.AsFloat());
+        ZCUtility.SetRotation(gameObject.transform, -Constants.RADIANS_TO_DEGREES * bulletBody.Rotation.AsFloat());
 
         TransformBullet();
     
@@ -326,7 +326,7 @@ public class Bullet : MonoBehaviour, IBodyUserData, ISelectorProtocol
         damageLeft = damage;
 
         ZCUtility.SetPosition(this, ZCPhysicHelper.toPixels(bulletBody.Position));
-        ZCUtility.SetRotation(this, -57.29578f * bulletBody.Rotation.AsFloat());
+        ZCUtility.SetRotation(this, -Constants.RADIANS_TO_DEGREES * bulletBody.Rotation.AsFloat());
         ZCUtility.SetScale(this, initialScale);
 
         needDamageActors.Clear();

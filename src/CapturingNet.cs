@@ -823,7 +823,7 @@ public class CapturingNet : MonoBehaviour, IBodyUserData, ISelectorProtocol
 		// 2.
 		ZCUtility.SetScaleX(rope, Vector2.Distance(p1, p2) / 42f);
 		// Negated radians-to-degrees. Points from (0,0) to (0,42) give scale 1 and rotation -90.
-		ZCUtility.SetRotation(rope, -57.29578f * Mathf.Atan2(p2.y - p1.y, p2.x - p1.x));
+		ZCUtility.SetRotation(rope, -Constants.RADIANS_TO_DEGREES * Mathf.Atan2(p2.y - p1.y, p2.x - p1.x));
 		// Positioned at p1, so the sprite must pivot at its start end.
 		ZCUtility.SetPosition(rope, p1);
 	}

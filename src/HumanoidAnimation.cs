@@ -1292,12 +1292,12 @@ public class HumanoidAnimation : MonoBehaviour
 			ZCUtility.SetRotation(alienAntennaLineRight, (-Mathf.Atan2(
 												(ZCUtility.GetPosition(alienAntennaLineRight).y - ZCUtility.GetPosition(alienAntennaBallRight).y), 
 				                                (ZCUtility.GetPosition(alienAntennaLineRight).x - ZCUtility.GetPosition(alienAntennaBallRight).x)
-												) * 57.29578f) - 90f);
+												) * Constants.RADIANS_TO_DEGREES) - 90f);
 			
 			ZCUtility.SetRotation(alienAntennaLineLeft, (-Mathf.Atan2(
 												(ZCUtility.GetPosition(alienAntennaLineLeft).y - ZCUtility.GetPosition(alienAntennaBallLeft).y), 
 				                                (ZCUtility.GetPosition(alienAntennaLineLeft).x - ZCUtility.GetPosition(alienAntennaBallLeft).x)
-												) * 57.29578f) - 90f);
+												) * Constants.RADIANS_TO_DEGREES) - 90f);
 			
 			
 			// scale

@@ -215,12 +215,11 @@ public class IKSystem : MonoBehaviour, ISelectorProtocol
 		float joint2Angle = 0.0f;
 		
 		if( joint1.invertedAngles ) {
-			// 57.29578 converts radians to degrees.
-			joint1Angle = -57.29578f * ( theta1 + atan2 );
-			joint2Angle = 180.0f - ( 57.29578f * theta2 - joint1Angle );
+			joint1Angle = -Constants.RADIANS_TO_DEGREES * ( theta1 + atan2 );
+			joint2Angle = 180.0f - ( Constants.RADIANS_TO_DEGREES * theta2 - joint1Angle );
 		} else {
-			joint1Angle = 57.29578f * ( theta1 - atan2 );
-			joint2Angle = 180.0f + ( 57.29578f * theta2 + joint1Angle );
+			joint1Angle = Constants.RADIANS_TO_DEGREES * ( theta1 - atan2 );
+			joint2Angle = 180.0f + ( Constants.RADIANS_TO_DEGREES * theta2 + joint1Angle );
 		}
 
         // joint2 is moved to the tip of joint1 so the chain stays joined.

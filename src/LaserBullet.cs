@@ -49,8 +49,7 @@ public class LaserBullet : Bullet
 			position2 = point + new TSVector2 (FP.Zero, halfHeightInPixel);
 		}
 
-		// 57.29578 converts radians to degrees.
-		ZCUtility.SetRotation(this, 57.29578f * angleInRads.AsFloat());
+		ZCUtility.SetRotation(this, Constants.RADIANS_TO_DEGREES * angleInRads.AsFloat());
 
 		Scheduler.Instance.Schedule(this);
 	}

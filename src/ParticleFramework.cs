@@ -509,7 +509,7 @@ public class Box2DParticle : MonoBehaviour, ISelectorProtocol {
 		if (rotateToDirection)
 		{
 			float r = Mathf.Atan2(velocityY, velocityX);
-			ZCUtility.SetRotation(this, -57.29578f*r);		
+			ZCUtility.SetRotation(this, -Constants.RADIANS_TO_DEGREES*r);		
 		}
 		else
 		{

@@ -83,9 +83,8 @@ public class PlayerIndicator : MonoBehaviour
 			// The position is an offset from the screen centre, in design units.
 			Vector2 vector2 = new Vector2((num2 - (float)(Screen.width / 2)) * num4, (num3 - (float)(Screen.height / 2)) * num5);
 			ZCUtility.SetPosition(this, vector2);
-			// -57.29578 is -180/π, which converts the radians from Atan2 into degrees. The arrow's
-			// direction is from the indicator toward the player's screen point.
-			ZCUtility.SetRotation(this._arrow, -57.29578f * Mathf.Atan2((vector.y - num3) * num5, (vector.x - num2) * num4));
+			// The arrow's direction is from the indicator toward the player's screen point.
+			ZCUtility.SetRotation(this._arrow, -Constants.RADIANS_TO_DEGREES * Mathf.Atan2((vector.y - num3) * num5, (vector.x - num2) * num4));
 		}
 	}
 

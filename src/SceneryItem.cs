@@ -66,12 +66,12 @@ public class SceneryItem : MonoBehaviour , ISelectorProtocol
             {
                 // Converts radians to degrees, flips the sign and adds 90. For example, a body
                 // rotation of 0 gives 90 degrees.
-                ZCUtility.SetRotation(itemSprite, -57.29578f * body.Rotation.AsFloat() + 90);
+                ZCUtility.SetRotation(itemSprite, -Constants.RADIANS_TO_DEGREES * body.Rotation.AsFloat() + 90);
             }
 
             if (itemSprite2 != null)
             {
-                ZCUtility.SetRotation(itemSprite2, -57.29578f * body.Rotation.AsFloat() + 90);
+                ZCUtility.SetRotation(itemSprite2, -Constants.RADIANS_TO_DEGREES * body.Rotation.AsFloat() + 90);
             }
         }
 
@@ -168,7 +168,7 @@ public class SceneryItem : MonoBehaviour , ISelectorProtocol
 
         if (!moveIndividualSprites)
         {
-            ZCUtility.SetRotation(gameObject, -57.29578f * (body.Rotation.AsFloat()));
+            ZCUtility.SetRotation(gameObject, -Constants.RADIANS_TO_DEGREES * (body.Rotation.AsFloat()));
         }
     }
     #endregion
