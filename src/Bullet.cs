@@ -110,9 +110,9 @@ public class Bullet : MonoBehaviour, IBodyUserData, ISelectorProtocol
 	
 	public virtual bool OnContactBegin(FarseerPhysics.Dynamics.Contacts.Contact contact, IBodyUserData other)
 	{
-        if ((other != null) && ((object)other) as ActorBodyPart != null)
+        if ((other != null) && other as ActorBodyPart != null)
         {
-            ActorBodyPart bodyPart = ((object)other) as ActorBodyPart;
+            ActorBodyPart bodyPart = other as ActorBodyPart;
             Actor actor = bodyPart.Owner;
             if (shooter == actor)
             {

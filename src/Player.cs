@@ -1498,14 +1498,14 @@ public class Player : HumanoidWithGun
                 }
             case FaceTypes.kFaceType_GetWeaponOrItem:
                 {
-                    restoreTime = 1.5f;;
+                    restoreTime = 1.5f;
                     lastFace = playerFaceGetWeapon;
                     lastFace.SetActive(true);
                     break;
                 }
             case FaceTypes.kFaceType_GetHit:
                 {
-                    restoreTime = 0.5f;;
+                    restoreTime = 0.5f;
                     lastFace = playerFaceGetHit;
                     lastFace.SetActive(true);
                     break;
@@ -2002,7 +2002,7 @@ public class Player : HumanoidWithGun
 
     public void ReviveLimbIKsplayer()
     {
-        hitPoints = hitPointsMax; ;
+        hitPoints = hitPointsMax;
         IsDead = false;
 
 

@@ -144,7 +144,7 @@ namespace PelvoNia
 
         public byte[] GetByte(UInt16 value)
         {
-            helper.us = value; ;
+            helper.us = value;
             array2byte[0] = helper.b0;
             array2byte[1] = helper.b1;
             return array2byte;
