@@ -69,9 +69,6 @@ public class EquipControl : MonoBehaviour {
 		ItemData itemData = StaticData.Instance.ItemDataList[(int)currentEquipCId];
 		if (currentEquipCId == ItemIds.kItemId_TimeBomb)
         {
-            // This case is already turned away above, before the use is counted; if it returns
-            // here, CheckInvisible below is skipped.
-            if (OwnerPlayer.IsJumping || OwnerPlayer.IsOnAir) return;
             TimeBombItem item = new TimeBombItem();
             item.Owner = OwnerPlayer;
             item.ItemEffect(itemData);
