@@ -709,7 +709,8 @@ public class HarpoonBullet : Bullet
 
 	public void DisableBodyWhenPlayerDead(int playerId)
 	{
-		bulletBody.Enabled = false;
+		if (stuckedActor is Player && ((Player)stuckedActor).PlayerID == playerId)
+			bulletBody.Enabled = false;
 	}
 	
 	public override void RemoveBullet()
