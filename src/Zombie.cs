@@ -335,6 +335,7 @@ public class Zombie : Humanoid
 				// pass through everything else.
 				if (bodyUserData.GetType() == typeof(LevelBodyData))
 				{
+					zombieVisionCheckFraction = fraction.AsFloat();
 					return fraction;
 				}
 			}
@@ -1867,18 +1868,17 @@ public class Zombie : Humanoid
 
 					upperBodyRotationFromJetpack = 10 * speedRatioFromRocket.AsFloat() + rotationFromFlying;
 					
+					FP runningSpeed = zombieMovementSpeedWhenRunning;
 					if (clidingToEscapePlace)
 					{
-						// This scales the stored running speed itself on every tick spent cliding,
-						// so the cut compounds and outlasts the cliding. After 10 ticks the field
-						// holds about 0.36 of its value, and only Init, InitPlayer or the speed
-						// upgrades set it again.
-						zombieMovementSpeedWhenRunning *= (FP)0.95f * (FP)0.95f;
+						// Only this tick's speed is cut while cliding; the stored running speed
+						// stays as it is.
+						runningSpeed *= (FP)0.95f * (FP)0.95f;
 					}
 					
 
 					// 逃跑加速
-					MaxSpeed = zombieMovementSpeedWhenRunning * speedRatio * extraRunningSpeedScaleDueToSpeedSkill;
+					MaxSpeed = runningSpeed * speedRatio * extraRunningSpeedScaleDueToSpeedSkill;
 					
 					if (distanceToNearestPlayer < runningStateNeighbourSpeedRatioFarDistance)
 					{

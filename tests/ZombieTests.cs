@@ -122,6 +122,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A_harpoon_stuck_in_a_player_stays_when_another_player_dies()
+        {
+            Player self = TestHost.StartOfflineMatch();
+            Player other = CombatTests.PlaceOtherAhead(self, 4);
+            MoveAwayAllBut(self, other);
+            other.IsGoingRight = !self.IsGoingRight;
+            TestHost.Run(0.2f);
+            other.pullGunTriggerOrDoMeleeAttack();
+            Assert.True(TestHost.RunUntil(() => Harpoon() != null && Harpoon().stuckedActor == self, 1), TestHost.Log);
+            Player third = ActorManager.Instance.GetAllPlayers().Find(p => p != self && p != other);
+            third.DamageDone(null, third.hitPoints, false);
+            Assert.True(TestHost.RunUntil(() => third.IsDead, 3), TestHost.Log);
+            Assert.True(Harpoon().bulletBody.Enabled);
+        }
+
+        [Fact]
         public void A_harpoon_hitting_the_ground_throws_up_swamp_particles()
         {
             Player self = TestHost.StartOfflineMatch();
@@ -134,6 +150,23 @@ namespace Game.Tests
             Box2DParticle particle = TestHost.Find<Box2DParticle>();
             Assert.IsType<ParticlekParticleTypeSwamp>(particle);
             CombatTests.NoExceptionIn(@"HarpoonBullet|Bullet|FrontGraphicsHolder|Box2DParticle|Particle\w*");
+        }
+
+        [Fact]
+        public void A_zombie_does_not_see_a_player_under_the_ground()
+        {
+            Player self = TestHost.StartOfflineMatch();
+            MoveAwayAllBut(self);
+            Zombie zombie = ZombieAhead(self, 6);
+            // Held well below the ground, where the zombie's line of sight runs into the level.
+            TSVector2 under = self.Body.Position - new TSVector2(FP.Zero, 10);
+            Assert.False(TestHost.RunUntil(() =>
+            {
+                self.Body.Position = under;
+                self.Body.LinearVelocity = TSVector2.Zero;
+                self.physicComponent.TorsoBody.Position = under;
+                return zombie.zombieHead.currentDefaultFaceType == FaceTypes.kFaceType_scared;
+            }, 2));
         }
 
         [Fact]
